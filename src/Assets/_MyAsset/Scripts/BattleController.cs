@@ -28,7 +28,7 @@ public class BattleController : MonoBehaviour {
     private static int score;
     private static int combo;
     private static int maxCombo;
-    public TimeLineNew wrathOfAngelTimeLine;
+    public TimeLine wrathOfAngelTimeLine;
     [Header("WOATrgiger")]
     public bool triggerWOAByScore = true;
     public int triggerScore = 10000;

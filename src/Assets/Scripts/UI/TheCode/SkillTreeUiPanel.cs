@@ -13,7 +13,7 @@ public class SkillTreeUiPanel : MonoBehaviour {
     public Text characterName;
     public Image characterImage;
     //It tell you which Skill was selected to your character.
-    public static string playerSkillKeyWord = Stg.PlayerPrefsSkillKeyWord;
+    public static string playerSkillKeyWord = Stg.General.PlayerPrefsSkillKeyWord;
     public List<GameObject> skillTreeList;
 
     public Text skillCountText;

@@ -94,6 +94,13 @@ public class TimeLine : MonoBehaviour
         }
     }
 
+    public void Begin()
+    {
+        gameObject.SetActive(true);
+        enabled = true;
+        Reset();
+    }
+
     public void Pause()
     {
         pause = true;

@@ -8,7 +8,7 @@ public class Ode : MonoBehaviour {
 	public GunSystem spearGun;
 	
 	[Header("Special")]
-	public TimeLineNew specialTimeLine;
+	public TimeLine specialTimeLine;
 	public float chargeTime = 3f;
 
     public float dashInvicibleTime = 1f;
