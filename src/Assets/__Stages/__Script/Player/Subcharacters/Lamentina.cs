@@ -35,7 +35,7 @@ public class Lamentina : MonoBehaviour {
             go.transform.position = transform.position;
         }
         StopCoroutine("SpecialCo");
-        StartCoroutine(SpecialCo());
+        StartCoroutine("SpecialCo");
     }
 
     IEnumerator SpecialCo()
