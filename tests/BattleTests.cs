@@ -33,7 +33,7 @@ public class BattleTests : HostTest
         return Stage.Battle(ixya);
     }
 
-    // A character's prefab as Stage.Ixya builds one (Player, trigger collider, Rigidbody2D) with its script T.
+    // A character's prefab as Stage.Ixya builds one, with its script T.
     static T Body<T>(string name) where T : Component
     {
         GameObject b = Host.Prefab(name);
@@ -48,7 +48,7 @@ public class BattleTests : HostTest
 
     static CharacterInfo Ode()
     {
-        Ode o = Body<Ode>("Ode");
+        var o = Body<Ode>("Ode");
         o.specialTimeLine = Stage.Inactive("Special", o.transform).AddComponent<TimeLine>();
         o.specialTimeLine.list.Add(new TimeLine.TimePoint { time = 0.1f, point = Bullet("OdeStrike"), type = TimeLine.TimePoint.Type.create });
         o.attackObject = Stage.Inactive("Attack", o.transform);
@@ -79,8 +79,8 @@ public class BattleTests : HostTest
     [Fact]
     public void StageScoresShowsItsBoardAndReloads()
     {
-        BattleController b = Build(Ode());
-        Player p = Player.current;
+        var b = Build(Ode());
+        var p = Player.current;
         Assert.True(p.GetComponent<Ode>() && (Vector2)p.transform.position == new Vector2(0, -3));
         p.DealDamage(100);
         b.scorePerBomb = 1000; b.chanceBonusScore = 2000; b.triggerScore = 1500;
@@ -109,8 +109,8 @@ public class BattleTests : HostTest
     public void OdeSpearsDashesAndSpecial()
     {
         Build(Ode());
-        Player p = Player.current;
-        Ode o = p.GetComponent<Ode>();
+        var p = Player.current;
+        var o = p.GetComponent<Ode>();
         Input.SetButton("Fire1", true); Host.Run(1);
         Assert.InRange(Made.Count("Spear"), 5, 6);
         Input.SetButton("Jump", true); Host.Run(0.3f);
@@ -118,8 +118,7 @@ public class BattleTests : HostTest
         p.DealDamage(100);
         Input.SetButton("Jump", false); Host.Frame();
         Assert.False(o.attackObject.activeSelf);
-        Press("Jump");
-        Assert.False(o.attackObject.activeSelf);
+        Press("Jump"); Assert.False(o.attackObject.activeSelf);
         Host.Run(1); Assert.True(o.cdCompleteHint.activeSelf);
         Press("Fire2"); Host.Run(0.2f);
         Assert.Equal(new[] { 1000f, 2f, 1f }, new[] { p.hp, p.bomb, Made.Count("OdeStrike") });
@@ -132,7 +131,7 @@ public class BattleTests : HostTest
     public void LamentinaPinsAndGhostsHome()
     {
         Build(Lamentina());
-        Player p = Player.current;
+        var p = Player.current;
         Input.SetButton("Fire1", true);
         Spawn<Enemy>(new Vector2(6, -3), 1e6f);
         At(Stage.EnemyBulletPrefab(), new Vector2(-6, -3)).GetComponent<EnemyBullet>().hp = 1e6f;
@@ -154,30 +153,27 @@ public class BattleTests : HostTest
     [Fact]
     public void HitsDeathsAndIxyaBombs()
     {
-        BattleController b = Build();
-        Enemy e = Spawn<Enemy>(new Vector2(0, 2));
+        var b = Build();
+        var e = Spawn<Enemy>(new Vector2(0, 2));
         e.dieEffect = Tag(Host.Prefab("Boom")); e.dieItem = Tag(Host.Prefab("Item")); e.dieItemCount = 3;
         GameObject shot = Bullet("Shot", 30);
         Assert.False(Hit(shot, e));
-        Assert.Equal(20, e.hp);
         e.invicible = true;
         Assert.True(Hit(shot, e) && e.hp == 20);
         e.invicible = false;
         Assert.Contains(e, Enemy.GetAllEnemy());
         Hit(shot, e);
         Assert.True(!e && Enemy.GetAllEnemy().Count == 0);
-        Assert.Equal(new[] { 1, 3 }, new[] { Made.Count("Boom"), Made.Count("Item") });
-        Assert.Equal("Combo 1", b.comboCountText.text);
+        Assert.Equal(new[] { "1", "3", "Combo 1" }, new[] { Made.Count("Boom") + "", Made.Count("Item") + "", b.comboCountText.text });
         GameObject eb = Stage.EnemyBulletPrefab(), hit = At(eb, Vector2.zero);
-        Assert.False(Hit(shot, hit.transform) || hit);
-        Assert.Equal(120, b.GetScore());
+        Assert.False(Hit(shot, hit.transform) || hit || b.GetScore() != 120);
         GlobalSettings.noDamageBetweenBullet = true;
         hit = At(eb, Vector2.zero);
         Assert.True(Hit(shot, hit.transform) && hit);
         Spawn<Enemy>(new Vector2(12, 0)); Host.Frame();
         Assert.Empty(Enemy.GetAllEnemy());
         Assert.Equal("Ixya", CharacterSelection.currentSelectedCharacterInfo.characterName);
-        Player p = Player.current;
+        var p = Player.current;
         p.bomb = 1; Press("Fire2"); p.DealDamage(100); Press("Fire2");
         Assert.Equal(new[] { 1000f, 0f, 1f }, new[] { p.hp, p.bomb, Made.Count("IxyaBomb") });
         NoErrors();
@@ -189,13 +185,13 @@ public class BattleTests : HostTest
         Build();
         GameManager.currentDifficulty = 3;
         GameObject eb = Stage.EnemyBulletPrefab();
-        Shooter s = Stage.Shooter(new Vector2(-3, 3), eb);
-        AimShooter a = Spawn<AimShooter>(new Vector2(3, 1));
+        var s = Stage.Shooter(new Vector2(-3, 3), eb);
+        var a = Spawn<AimShooter>(new Vector2(3, 1));
         a.gunList = new[] { Stage.Gun(a.gameObject, eb, 0, 1, 1) };
         a.difficultyArray = new AimShooter.GunData[] { null, null, new AimShooter.GunData { bullet = Tag(Stage.EnemyBulletPrefab()), speed = 5 } };
         Host.Frame();
         Assert.Equal(new[] { 4f, 1f, 5f, -1f }, new[] { s.gunList[0].onceShotCount, s.gunList[0].cd, EnemyBullet.GetAllEnemyBullets().Count, a.transform.localScale.x });
-        EnemyBullet aimed = EnemyBullet.GetAllEnemyBullets().Last();
+        var aimed = EnemyBullet.GetAllEnemyBullets().Last();
         Assert.True(aimed.GetComponent<Made>() && (aimed.GetComponent<Rigidbody2D>().velocity - new Vector2(-3, -4)).magnitude < 0.01f);
         NoErrors();
     }
@@ -203,10 +199,10 @@ public class BattleTests : HostTest
     [Fact]
     public void TrackersChaseAndBombersSplit()
     {
-        BattleController b = Build();
-        Tracker t = Spawn<Tracker>(new Vector2(0, 3));
+        var b = Build();
+        var t = Spawn<Tracker>(new Vector2(0, 3));
         GameObject body = Stage.Inactive("Body", t.transform);
-        GunSystem gun = Stage.Gun(t.gameObject, Stage.EnemyBulletPrefab(), 0, 1, 2);
+        var gun = Stage.Gun(t.gameObject, Stage.EnemyBulletPrefab(), 0, 1, 2);
         gun.onceShotCount = 6; gun.shootingArc = 360;
         gun.gameObject.AddComponent<SplitBullet>().gun = gun;
         t.difficultyArray = new[] { null, new Tracker.Difficulty { force = 10 } };
@@ -223,14 +219,14 @@ public class BattleTests : HostTest
     public void ReflectDelayLineDividedOuter()
     {
         Build();
-        Player p = Player.current;
-        Enemy e = Spawn<Enemy>(new Vector2(0, 2), 1000);
+        var p = Player.current;
+        var e = Spawn<Enemy>(new Vector2(0, 2), 1000);
         e.gameObject.AddComponent<BulletReflect>().gunList.Add(Stage.Gun(e.gameObject, Stage.EnemyBulletPrefab(), -90, 0, 0));
         Hit(Bullet("Shot"), e);
         Assert.Single(EnemyBullet.GetAllEnemyBullets());
         GameObject dl = Host.Prefab("DelayLine");
         dl.AddComponent<BoxCollider2D>().isTrigger = true;
-        DelayLine d = dl.AddComponent<DelayLine>();
+        var d = dl.AddComponent<DelayLine>();
         dl.GetComponent<AutoAnimationSimple>().enabled = dl.GetComponent<EnemyBullet>().destroyWhenHitPlayer = false;
         d.effect = Stage.Inactive("Fx", dl.transform);
         d = At(dl, p.transform.position).GetComponent<DelayLine>();
@@ -238,13 +234,12 @@ public class BattleTests : HostTest
         Host.Run(0.6f); Assert.Equal(800, p.hp);
         Assert.True(d.GetComponent<AutoAnimationSimple>().enabled && d.effect.activeSelf && d.effect.transform.parent == null);
         Host.Run(0.3f); Assert.False(d);
-        GameObject outer = new GameObject("Outer");
-        outer.transform.position = new Vector2(5, -3);
+        GameObject outer = new GameObject("Outer"); outer.transform.position = new Vector2(5, -3);
         outer.AddComponent<CircleCollider2D>();
         outer.AddComponent<DividedCollider>().colliderInfoTarget = p.gameObject;
         Hit(Stage.EnemyBulletPrefab(), outer.transform);
         Assert.Equal(600, p.hp);
-        PlayerOuterController c = outer.AddComponent<PlayerOuterController>();
+        var c = outer.AddComponent<PlayerOuterController>();
         c.SetPlayerMovable(false); c.SetPlayerInvicible(1); Input.SetAxis("Horizontal", 1);
         Host.Run(0.2f); p.DealDamage(100);
         Assert.True(p.transform.position.x == 0 && p.hp == 600);
@@ -256,13 +251,13 @@ public class BattleTests : HostTest
     {
         GameManager.currentDifficulty = 3;
         GameObject g = Stage.Inactive("Gun");
-        GunSystem gun = g.AddComponent<GunSystem>();
-        GunDifficultyAdjustor d = g.AddComponent<GunDifficultyAdjustor>();
+        var gun = g.AddComponent<GunSystem>();
+        var d = g.AddComponent<GunDifficultyAdjustor>();
         d.cdGroup = new[] { 3f, 2f, 1f }; d.onceShotCountGroup = new[] { 5 }; d.speedGroup = new[] { 1f, 2f, 4f };
         g.SetActive(true);
         Assert.Equal(new[] { 1f, 1f, 4f }, new[] { gun.cd, gun.onceShotCount, gun.speed });
         gun = Stage.Inactive("Advance").AddComponent<GunSystem>(); gun.autoShoot = true;
-        AdvanceGunAdjuster a = gun.gameObject.AddComponent<AdvanceGunAdjuster>();
+        var a = gun.gameObject.AddComponent<AdvanceGunAdjuster>();
         a.cdCurve = new AnimationCurve(new Keyframe(0, 0.5f), new Keyframe(1, 0.1f));
         a.angleCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(2, 180));
         a.bulletList = new[] { gun.bullet = Bullet("Red"), Bullet("Blue") };
