@@ -59,7 +59,7 @@ public class BossBattleController : MonoBehaviour {
 	void Update () 
 	{
 		circuitClock = (circuitClock > 0) ? circuitClock - Time.deltaTime : 0;
-		if(circuitClock <= 0)
+		if(circuitClock <= 0 && isStarted)
 		{
 			UpdateCircuit();
 		}
@@ -74,6 +74,7 @@ public class BossBattleController : MonoBehaviour {
 		regisiterCircuitEvents.Invoke ();
 		if (currentCircuit == circuits.Length)
 		{
+			isStarted = false;
 			StartCoroutine(EndBossBattle());
 		}
 		else if (currentCircuit < circuits.Length)
