@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -96,5 +97,119 @@ public class BossTests : HostTest
         Assert.Equal(1, ends);
         Assert.Equal(2, circuitEvents);
         NoErrors();
+    }
+
+    GameObject body, bullet = Stage.EnemyBulletPrefab();
+    static int Shots { get { return EnemyBullet.GetAllEnemyBullets().Count; } }
+
+    static void At(float x, float y, Transform t = null)
+    {
+        Assert.True(Vector2.Distance((t ?? boss.transform).position, new Vector3(x, y)) < 0.05f, "at " + (t ?? boss.transform).position.x + "," + (t ?? boss.transform).position.y);
+    }
+
+    // A circuit's body holding T, filled by set, created as the circuit creates it (the last one deactivated, its bullets cleared), run for some seconds.
+    T Card<T>(float seconds, System.Action<T> set) where T : Component
+    {
+        if (body) body.SetActive(false);
+        foreach (EnemyBullet b in EnemyBullet.GetAllEnemyBullets().ToArray()) Object.Destroy(b.gameObject);
+        Host.Frame();
+        boss.transform.position = new Vector3(0, 4);
+        T c = Host.Prefab(typeof(T).Name).AddComponent<T>();
+        set(c);
+        body = Object.Instantiate(c.gameObject);
+        Host.Run(seconds);
+        return body.GetComponent<T>();
+    }
+
+    GunSystem Gun(Component c, float x = 0, GameObject b = null)
+    {
+        GunSystem g = Stage.Gun(c.gameObject, b ?? bullet, 0, 0, 3);
+        g.transform.localPosition = new Vector3(x, 0);
+        return g;
+    }
+
+    static void Aimed(GunSystem g)
+    {
+        Host.Frame();
+        Vector2 v = EnemyBullet.GetAllEnemyBullets()[0].GetComponent<Rigidbody2D>().velocity;
+        Assert.True(Vector2.Distance(v.normalized, (Player.current.transform.position - g.transform.position).normalized) < 0.01f);
+    }
+
+    [Fact]
+    public void SpellCardsMoveTheBossAndFire()
+    {
+        Stage.Camera();
+        Stage.Border();
+        Stage.Battle(Stage.Ixya());
+        BossBattleController.boss = new GameObject("Boss");
+
+        Card<BlackCross>(1, c => { });
+        Assert.InRange(boss.transform.position.y, 1, 2);
+        Card<CrossianBurnlight>(0.1f, c => c.bossRunner = Node(c, 2, 1));
+        At(2, 1);
+        Card<RoseWindow>(0.1f, c => c.gun = Node(c, -2, 1));
+        At(-2, 1);
+        CrossSpearEnemy cse = Card<CrossSpearEnemy>(2, c => { c.gun = Node(c, 0, 0); c.bossRunner = Node(c, 3, 0); });
+        At(3, 0);
+        Assert.Equal(270, Mathf.RoundToInt(cse.gun.eulerAngles.z));
+        CrossianDawn cd = Card<CrossianDawn>(0.1f, c => { c.gunGroup = new[] { Gun(c) }; c.shootCdDifficultyForMainGun = new[] { 1, 0.5f, 0.2f }; });
+        Assert.Equal(0.5f, cd.gunGroup[0].cd);
+        MistyBlossom mb = Card<MistyBlossom>(0.1f, c => { c.gunList = new[] { Gun(c), Gun(c) }; c.difficultyCd = new[] { 1, 0.5f, 0.2f }; });
+        Assert.Equal(0.5f, mb.gunList[1].cd);
+
+        EdlightPatio ep = Card<EdlightPatio>(0.5f, c =>
+        {
+            GameObject line = Stage.EnemyBulletPrefab();
+            line.AddComponent<BoxCollider2D>();
+            line.AddComponent<DelayLine>().autoRelease = false;
+            line.GetComponent<AutoAnimationSimple>().enabled = false;
+            line.GetComponent<EnemyBullet>().lastTime = 0;
+            c.lineGun = Host.Prefab("LineGun").AddComponent<GunSystem>();
+            c.lineGun.bullet = line;
+            c.bulletGun = Host.Prefab("BulletGun").AddComponent<GunSystem>();
+            c.bulletGun.bullet = bullet;
+            c.difficultyList = new EdlightPatio.DifficultyList[3];
+            for (int i = 0; i < 3; i++) c.difficultyList[i] = new EdlightPatio.DifficultyList { generalGap = 0.1f, gunCount = i * 2, generateDelay = 0.5f, playerZoneRadius = 2, playerZoneRadiusB = 1, bulletCountPerGun = 3, bulletSpeed = 2, bulletArc = 30 };
+        });
+        DelayLine dl = ep.lineGroup[0];
+        Assert.Equal(2, ep.lineGroup.Count);
+        Assert.Equal(8, Shots);
+        Assert.False(dl.GetComponent<BoxCollider2D>().enabled);
+        Host.Run(0.3f);
+        Assert.True(dl.GetComponent<BoxCollider2D>().enabled);
+        Host.Run(0.3f);
+        Assert.False(dl);
+        dl = ep.lineGroup[0];
+
+        FeatherSwallow fs = Card<FeatherSwallow>(0.1f, c =>
+        {
+            c.gun = Gun(c);
+            c.gun.speed = 0;
+            c.follower = Host.Prefab("Follower");
+            c.follower.AddComponent<Follow>().justPosition = true;
+            c.bossRunner = Node(c, -3, 2);
+        });
+        Assert.False(dl);
+        At(-3, 2);
+        fs.ShootWish();
+        Host.Run(2);
+        GameObject feather = EnemyBullet.GetAllEnemyBullets()[0].gameObject;
+        At(0, -1, feather.transform);
+        Assert.Equal("Follower(Clone)", feather.transform.parent.name);
+
+        GameObject fog = Stage.EnemyBulletPrefab();
+        FogGarden fg = Card<FogGarden>(1, c =>
+        {
+            c.gun = Gun(c, 0, fog);
+            c.gun.cd = 0.1f;
+            c.difficultyList = new[] { new FogGarden.Difficulty(), new FogGarden.Difficulty { generalGap = 1, bulletLastTime = 0.5f }, new FogGarden.Difficulty() };
+        });
+        Assert.Equal(0.5f, fog.GetComponent<EnemyBullet>().lastTime);
+        Assert.InRange(Shots, 4, 6);
+        Aimed(fg.gun);
+        Host.Run(1.2f);
+        Assert.Equal(0, Shots);
+        Host.Run(0.6f);
+        Assert.NotEqual(0, Shots);
     }
 }
