@@ -130,8 +130,7 @@ public class BossTests : HostTest
 
     static void Aimed(GunSystem g)
     {
-        Host.Frame();
-        Vector2 v = EnemyBullet.GetAllEnemyBullets()[0].GetComponent<Rigidbody2D>().velocity;
+        Vector2 v = EnemyBullet.GetAllEnemyBullets().Last().GetComponent<Rigidbody2D>().velocity;
         Assert.True(Vector2.Distance(v.normalized, (Player.current.transform.position - g.transform.position).normalized) < 0.01f);
     }
 
@@ -211,5 +210,139 @@ public class BossTests : HostTest
         Assert.Equal(0, Shots);
         Host.Run(0.6f);
         Assert.NotEqual(0, Shots);
+        GratingSword gs = Card<GratingSword>(0.55f, c =>
+        {
+            c.gunGroup = new GunSystem[3];
+            for (int i = 0; i < 3; i++)
+            {
+                AutoAnimationSimple a = Stage.Inactive("Sword", c.transform).AddComponent<AutoAnimationSimple>();
+                a.xPosition = new AnimationCurve(new Keyframe(0, 0), new Keyframe(10, 10));
+                c.swordBodyGroup.Add(a);
+                c.gunGroup[i] = Gun(a);
+            }
+            c.movementCdGroup = new[] { 0.5f, 0.5f, 0.5f };
+            c.shootDelayGroupDifficulty = new[] { 0.3f, 0.2f, 0.1f };
+            c.gunRemoveDifficulty = new[] { 0, 1, 2 };
+        });
+        Transform sword = gs.swordBodyGroup[1].transform;
+        float x = sword.position.x;
+        Assert.True(x > 0.4f && !body.transform.GetChild(2).gameObject.activeSelf);
+        Host.Run(0.2f);
+        Assert.Equal(x, sword.position.x);
+        Assert.Equal(2, Shots);
+        Host.Run(0.2f);
+        Assert.True(sword.position.x > x);
+
+        MorningLightSpear mls = Card<MorningLightSpear>(0.4f, c =>
+        {
+            c.chargeEffect = Stage.Inactive("Charge", c.transform);
+            c.pauseBulletEffect = Stage.Inactive("Pause", c.transform);
+            c.chargeTime = c.pauseBulletDelay = c.splitDelay = 0.5f;
+            c.generalCd = 5;
+            c.gun = Gun(c);
+            c.auxGunGroup = new[] { Gun(c), Gun(c) };
+            c.difficultyBulletGroup = new GameObject[3];
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject sp = c.difficultyBulletGroup[i] = Host.Prefab("Spear" + i);
+                for (int j = 0; j < 4; j++) Stage.Inactive("Part", sp.transform).AddComponent<EnemyBullet>().gameObject.SetActive(j % 2 == 0);
+                sp.AddComponent<Rigidbody2D>();
+            }
+        });
+        Assert.True(mls.chargeEffect.activeSelf);
+        Assert.Equal(0, Shots);
+        Host.Run(0.2f);
+        Assert.Equal(4, Shots);
+        Transform spear = EnemyBullet.GetAllEnemyBullets()[0].transform.parent;
+        Aimed(mls.auxGunGroup[1]);
+        Host.Run(0.5f);
+        Assert.True(mls.pauseBulletEffect.activeSelf);
+        Random.InitState(0);
+        Host.Run(0.5f);
+        Assert.Equal("Spear1(Clone)", spear.name);
+        Assert.Equal(new[] { false, true, true, true }, spear.GetComponentsInChildren<EnemyBullet>(true).Select(b => b.gameObject.activeSelf));
+        MorningLightSpear1 m1 = Card<MorningLightSpear1>(0.1f, c => { c.hintTransform = Node(c, 0, 0); c.spearGun = Gun(c); });
+        Assert.Equal(m1.spearGun.transform, m1.hintTransform.parent);
+        At(0, 4, m1.spearGun.transform);
+        m1.spearGun.transform.position = new Vector3(3, 2);
+        Host.Frame();
+        At(3, 2);
+        m1.AimAtPlayer();
+        m1.GunShoot();
+        Aimed(m1.spearGun);
+
+        TheHighestCourt hc = Card<TheHighestCourt>(0.1f, c => { c.aimer = Node(c, 5, 5); c.spearGun = Gun(c, 2); c.bossRunner = Node(c, 1, 3); c.spearGun.cd = 1; });
+        At(1, 3);
+        At(2, 0, hc.aimer);
+        hc.SetAiming(true);
+        Host.Frame();
+        hc.spearGun.ShootWithoutReturn();
+        Aimed(hc.spearGun);
+
+        SkyFlame sf = Card<SkyFlame>(0.5f, c =>
+        {
+            c.coverEffect = Stage.Inactive("Cover", c.transform);
+            c.bullet = bullet;
+            c.bulletBomber = Stage.EnemyBulletPrefab();
+            c.bulletBomber.name = "Bomber";
+            c.effectX = Host.Prefab("EffectX");
+            c.bomberCountOnce = 2;
+            c.bulletXCount = 2;
+            c.bulletYCount = 1;
+            c.bulletSpeed = 1;
+            c.bulletEmitTime = 0.5f;
+            c.bossRunner = Node(c, -1, 3);
+        });
+        At(-1, 3);
+        EnemyBullet[] flames = body.GetComponentsInChildren<EnemyBullet>();
+        Assert.Equal(6, flames.Length);
+        Assert.Contains(flames, b => b.name == "Bomber(Clone)");
+        Assert.True(sf.coverEffect.activeSelf);
+        Host.Run(0.35f);
+        Assert.All(flames, b => Assert.Equal(1, b.GetComponent<Rigidbody2D>().velocity.magnitude, 3));
+
+        SunlightBurner sb = Card<SunlightBurner>(0.1f, c =>
+        {
+            c.gameObject.AddComponent<Rigidbody2D>();
+            c.bumpEffect = Host.Prefab("Bump");
+            c.startDelay = 0.2f;
+            c.startSpeed = 20;
+            c.turningAngleRandomRange = 0;
+            c.difficultySplitCount = new[] { 1, 3, 5 };
+            c.splitGun = Gun(c);
+        });
+        Assert.Equal(0, Shots);
+        Host.Run(0.7f);
+        Assert.Equal(3, Shots);
+        Assert.True(BorderManager.current.mapBorder.IsInBorder(sb.gameObject));
+        Assert.Equal(20, sb.GetComponent<Rigidbody2D>().velocity.magnitude, 3);
+
+        AThousandSuns ts = Card<AThousandSuns>(0.1f, c =>
+        {
+            c.creator = Node(c, 4, 0).gameObject;
+            c.circle = Stage.Inactive("Circle", c.transform);
+            c.sun = Host.Prefab("Sun");
+            c.sun.AddComponent<Rigidbody2D>();
+            ThousandSuns s = c.sun.AddComponent<ThousandSuns>();
+            s.chargeTime = 0.3f;
+            s.difficultySplitCount = new[] { 1, 3, 5 };
+            s.splitGun = Gun(s);
+        });
+        ts.MoveBoss();
+        ts.CreateSun();
+        ts.ActivateCircle();
+        Rigidbody2D sun = body.GetComponentInChildren<ThousandSuns>().GetComponent<Rigidbody2D>();
+        Host.Run(0.4f);
+        Assert.True(Vector2.Distance(sun.velocity, new Vector2(-8, -6)) < 0.01f);
+        Assert.Equal(0, Shots);
+        Host.Run(1.6f);
+        Assert.False(sun);
+        Assert.Equal(3, Shots);
+        At(4, 0);
+        Assert.True(ts.circle.activeSelf);
+        body.SetActive(false);
+        Host.Frame();
+        Assert.Null(boss.GetComponent<Follow>());
+        NoErrors();
     }
 }
