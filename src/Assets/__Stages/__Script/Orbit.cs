@@ -31,6 +31,8 @@ public class Orbit : MonoBehaviour
     {
         if (anglePerSec == 0f) { return; }
         if (!target) { return; }
+        angle += anglePerSec * Time.deltaTime;
+        transform.position = (Vector2)target.transform.position + Stg.General.DegreeToVector(angle) * radius;
     }
 
     public void SetRadius(float r)

@@ -50,6 +50,10 @@ public class RandomModeManager : MonoBehaviour {
         bestScoreText.text = "Best : " + PlayerPrefs.GetInt("Random Mode Best");
         clock = 0;
         current = this;
+        if (GameManager.current && bgm)
+        {
+            GameManager.current.PlayBgm(bgm);
+        }
     }
 
     // Update is called once per frame
@@ -78,6 +82,10 @@ public class RandomModeManager : MonoBehaviour {
         if (clock >= time)
         {
             Player.current.GetComponent<Player>().SetInvicible(endTime, true);
+            if (BattleController.current.GetScore() > PlayerPrefs.GetInt("Random Mode Best"))
+            {
+                PlayerPrefs.SetInt("Random Mode Best", BattleController.current.GetScore());
+            }
             if (endEffect)
             {
                 endEffect.SetActive(true);   
