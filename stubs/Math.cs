@@ -129,6 +129,7 @@ namespace UnityEngine
     {
         List<Keyframe> list = new List<Keyframe>();
 
+        public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         public Keyframe[] keys
