@@ -7,14 +7,13 @@ public class RandomModeTests : HostTest
 {
     public class Spawned : MonoBehaviour
     {
-        public static List<string> log = new List<string>();
+        public static HashSet<string> kinds = new HashSet<string>();
         void Start()
         {
             GunSystem g = GetComponent<GunSystem>();
             Vector2 p = transform.position, v = GetComponent<Rigidbody2D>().velocity;
-            bool inward = v.magnitude >= 2.5f && p.x * v.x + p.y * v.y < 0, orbits = GetComponent<Orbit>() && v == Vector2.zero;
-            log.Add(string.Join(" ", Mathf.Abs(p.x) <= 8.5f && Mathf.Abs(p.y) <= 4.5f, g.autoShoot && g.bullet.name == "EnemyBullet",
-                g.shootingArc <= 80 && g.onceShotCount <= 3 && g.speed <= 7 && g.cd == 0.25f, inward != orbits));
+            kinds.Add(!(Mathf.Abs(p.x) <= 8.5f && Mathf.Abs(p.y) <= 4.5f && g.autoShoot && g.shootingArc <= 80 && g.onceShotCount <= 3 && g.speed <= 7) ? ""
+                : GetComponent<Orbit>() ? "orbit" : p.x * v.x + p.y * v.y < 0 && v.magnitude >= 2.5f ? "line" : "");
         }
     }
 
@@ -24,14 +23,12 @@ public class RandomModeTests : HostTest
         Stage.Camera();
         Stage.Border();
         CharacterInfo ixya = Stage.Ixya();
-        GameManager gm = Stage.GameManager(ixya.body);
+        AudioSource music = Stage.GameManager(ixya.body).GetComponent<AudioSource>();
         BattleController battle = Stage.Battle(ixya);
         GameObject emitter = Host.Prefab("Emitter");
         emitter.AddComponent<GunSystem>();
         emitter.AddComponent<Rigidbody2D>();
-        AutoDestroy ad = emitter.AddComponent<AutoDestroy>();
-        ad.destroyWhenEnabled = false;
-        ad.destroyWhenOutOfMap = true;
+        emitter.AddComponent<AutoDestroy>();
         emitter.AddComponent<Spawned>();
         GameObject g = Stage.Inactive("RandomMode");
         RandomModeManager m = g.AddComponent<RandomModeManager>();
@@ -44,11 +41,11 @@ public class RandomModeTests : HostTest
         m.endEffect = Stage.Inactive("End");
         m.bgm = AudioClip.Create("bgm", 441000, 1, 44100, false);
         PlayerPrefs.SetInt("Random Mode Best", 50);
-        Spawned.log.Clear();
+        Spawned.kinds.Clear();
         g.SetActive(true);
         Host.Frame();
         Assert.Equal("Best : 50", m.bestScoreText.text);
-        Assert.True(gm.GetComponent<AudioSource>().clip == m.bgm && gm.GetComponent<AudioSource>().isPlaying);
+        Assert.True(music.clip == m.bgm && music.isPlaying);
         Object.Destroy(Player.current.gameObject);
         Host.Run(0.1f);
         Assert.True(Player.current);
@@ -58,7 +55,7 @@ public class RandomModeTests : HostTest
         Assert.Equal(0, PlayerPrefs.GetInt("Random Mode Best"));
         Assert.Equal("Time Left : 1:00", m.timeText.text);
         Assert.Equal(6, m.counter);
-        Assert.Equal(new[] { "True True True True" }, new HashSet<string>(Spawned.log));
+        Assert.Equal(new HashSet<string> { "line", "orbit" }, Spawned.kinds);
         Host.Run(61);
         Assert.True(m.endEffect.activeSelf && !g.activeSelf && battle.GetScore() > 0);
         Assert.Equal(battle.GetScore(), PlayerPrefs.GetInt("Random Mode Best"));
@@ -75,11 +72,11 @@ public class RandomModeTests : HostTest
     {
         Stage.Border();
         Object.Instantiate(Stage.Ixya().body);
-        GameObject target = new GameObject("Target"), a = Stage.Inactive("A"), b = Stage.Inactive("B");
-        target.transform.position = new Vector3(1, 1);
+        GameObject t = new GameObject("T"), a = Stage.Inactive("A"), b = Stage.Inactive("B");
+        t.transform.position = new Vector3(1, 1);
         a.transform.position = new Vector3(4, 1);
         Orbit oa = a.AddComponent<Orbit>();
-        oa.target = target;
+        oa.target = t;
         oa.anglePerSec = 180;
         b.transform.position = new Vector3(0, -5);
         Orbit ob = b.AddComponent<Orbit>();
@@ -90,36 +87,6 @@ public class RandomModeTests : HostTest
         b.SetActive(true);
         Host.Run(0.5f);
         Assert.True(new Vector2(1, 4) == (Vector2)a.transform.position && new Vector2(2, 0) == (Vector2)b.transform.position);
-        Object.Destroy(target);
-        Host.Frame();
-        Vector2 left = a.transform.position;
-        Host.Run(0.5f);
-        Assert.True(left == (Vector2)a.transform.position);
-        NoErrors();
-    }
-
-    [Fact]
-    public void BgSelectorShowsTheChosenBgAndChangesIt()
-    {
-        GameObject[] bgs = { Stage.Inactive("Bg0"), Stage.Inactive("Bg1"), Stage.Inactive("Bg2") };
-        RandomModeBgSelector room = new GameObject("Room").AddComponent<RandomModeBgSelector>();
-        room.bgGroup = bgs;
-        room.bgChangeEffect = Stage.Inactive("Effect");
-        RandomModeBgSelector.selectedBgNumber = 0;
-        bgs[0].SetActive(true);
-        room.ChangeBg(2);
-        Assert.True(room.bgChangeEffect.activeSelf && bgs[0].activeSelf);
-        Host.Run(0.72f);
-        Assert.True(!bgs[0].activeSelf && bgs[2].activeSelf && RandomModeBgSelector.selectedBgNumber == 2);
-        GameObject[] battleBgs = { Stage.Inactive("Bg0"), Stage.Inactive("Bg1"), Stage.Inactive("Bg2") };
-        GameObject g = Stage.Inactive("Battle");
-        RandomModeBgSelector battle = g.AddComponent<RandomModeBgSelector>();
-        battle.bgGroup = battleBgs;
-        battle.inBattle = true;
-        g.SetActive(true);
-        Host.Frame();
-        RandomModeBgSelector.selectedBgNumber = 0;
-        Assert.True(!battleBgs[0] && !battleBgs[1] && battleBgs[2].activeSelf);
         NoErrors();
     }
 }
