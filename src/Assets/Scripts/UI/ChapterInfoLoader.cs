@@ -27,6 +27,8 @@ public class ChapterInfoLoader : MonoBehaviour
         circle.sprite = chapterInfo.GetBossInfoForCurrentPlayer().circle;
         bgm.clip = chapterInfo.themeMusic;
         sceneLoader.sceneName = chapterInfo.GetNextSceneForCurrentPlayer();
+        startTalk.talkContent = chapterInfo.GetStartTalkContentForCurrentPlayer();
+        endTalk.talkContent = chapterInfo.GetEndTalkContentForCurrentPlayer();
     }
 
     public void CreateBossFake()

@@ -131,6 +131,7 @@ public class Story : MonoBehaviour {
         else
         {
             text.text = string.Empty;
+            StopAllCoroutines();
             StartCoroutine(WordByWord());
         }
     }

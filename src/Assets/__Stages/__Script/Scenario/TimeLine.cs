@@ -54,10 +54,10 @@ public class TimeLine : MonoBehaviour
         {
             ReadPoint();
             if(n - 1 >= 0 && list[n-1].autoDeactivateIfNextStart && list[n-1].point != null) { list[n - 1].point.SetActive(false); }
-            n += n >= list.Count - 1 ? 0 : 1;
+            n++;
         }
 
-        if(clock >= list[n].time && n == list.Count - 1)
+        if(n == list.Count)
         {
             switch (loopType)
             {
