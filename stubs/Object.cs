@@ -272,6 +272,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { Host.invokes.Add(new Host.PendingInvoke(this, methodName, Time.timeAsDouble + time)); }
         public bool IsInvoking() { return Host.invokes.Exists(i => i.owner == (object)this); }
+        public bool IsInvoking(string methodName) { return Host.invokes.Exists(i => i.owner == (object)this && i.method == methodName); }
         public void CancelInvoke() { Host.invokes.RemoveAll(i => i.owner == (object)this); }
     }
 

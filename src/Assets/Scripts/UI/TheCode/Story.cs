@@ -66,7 +66,7 @@ public class Story : MonoBehaviour {
                 GetComponent<BgmPlayer>().End();
             }
 
-            if (!IsInvoking())
+            if (!IsInvoking("SkipAux"))
                 Invoke("SkipAux", endTime);
             return;
         }
@@ -108,7 +108,7 @@ public class Story : MonoBehaviour {
     }
     void Skip()
     {
-        if (!IsInvoking())
+        if (!IsInvoking("SkipAux"))
         {
             Debug.Log("SkipStart");
             Invoke("SkipAux", endTime);
