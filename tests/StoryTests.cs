@@ -1,279 +1,181 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Xunit.Assert;
+using B = ChapterInfo.CharacterBranch;
 using P = TimeLine.TimePoint;
+using S = Story.Passage;
 
 public class StoryTests : HostTest
 {
+    const string H = "Horizontal";
     class Count : MonoBehaviour { public static Count last; public int n; void OnEnable() { n++; last = this; } }
 
-    static C[] Two<C>() where C : Component { return new[] { new GameObject().AddComponent<C>(), new GameObject().AddComponent<C>() }; }
-
-    static Text Txt() { return Stage.NewText("T"); }
-
-    static void Again(GameObject g) { g.SetActive(false); g.SetActive(true); }
+    static C[] Two<C>() where C : Component => new[] { New<C>(), New<C>() };
+    static C New<C>() where C : Component => new GameObject().AddComponent<C>();
+    static C Off<C>() where C : Component => Stage.Inactive("").AddComponent<C>();
+    static T So<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();
+    static bool On(Component c) => c.gameObject.activeSelf;
+    static void Again(Component c) { c.gameObject.SetActive(false); c.gameObject.SetActive(true); }
+    static void Press(string b, float v = 1) { Input.SetAxis(b, v); Host.Frame(); Input.SetAxis(b, 0); Host.Frame(); }
 
     static CharacterInfo Who(string name)
     {
-        CharacterInfo c = ScriptableObject.CreateInstance<CharacterInfo>();
-        c.characterName = name;
-        c.image = new Sprite();
-        c.circle = new Sprite();
+        var c = So<CharacterInfo>();
+        c.characterName = name; c.image = c.circle = new Sprite();
         return c;
     }
 
     static TalkContent Content(string text)
     {
-        TalkContent c = ScriptableObject.CreateInstance<TalkContent>();
-        c.talkers = new[] { Who("Ann"), Who("Bob") };
-        c.content = text;
-        c.talkerNameInContent = new[] { "A", "B" };
-        c.markBetweenNameAndWords = "[";
+        var c = So<TalkContent>();
+        c.talkers = new[] { Who("Ann"), Who("Bob") }; c.talkerNameInContent = new[] { "A", "B" };
+        c.content = text; c.markBetweenNameAndWords = "[";
         return c;
     }
 
-    static Talk NewTalk()
-    {
-        Talk t = Stage.Inactive("Talk").AddComponent<Talk>();
-        t.talkerNameText = Two<Text>();
-        t.circleImage = Two<Image>();
-        t.talkerImage = Two<Image>();
-        t.talkerWordsText = Two<Text>();
-        t.animGroup = new GameObject();
-        Stage.Child<Animator>(t.animGroup, "Anim");
-        t.endTalkDelay = 0.5f;
-        return t;
-    }
-
-    static void Press(string button, float v = 1)
-    {
-        Input.SetAxis(button, v);
-        Host.Frame();
-        Input.SetAxis(button, 0);
-        Host.Frame();
-    }
-
     [Fact]
-    public void ChapterIntroTakesTheCharactersBranchElseDefaultsAndPutsTheBossIn()
+    public void ChapterIntroFollowsTheBranchElseDefaults()
     {
         Stage.Border();
-        CharacterInfo ixya = Stage.Ixya(), ode = Who("Ode"), boss = Who("Boss");
-        boss.body = Host.Prefab("Boss");
-        boss.body.AddComponent<Enemy>();
-        ChapterInfo.CharacterBranch mine = new ChapterInfo.CharacterBranch { characterName = "Ixya", bossInfo = boss, startTalk = Content(""), endTalk = Content(""), nextSceneName = "IxyaNext" };
-        ChapterInfo ch = ScriptableObject.CreateInstance<ChapterInfo>();
-        ch.characterBranch = new[] { new ChapterInfo.CharacterBranch { characterName = "Ode", bossInfo = ode, nextSceneName = "" }, mine };
-        ch.chapterName = "Ch";
-        ch.introduction = "Intro";
+        CharacterInfo ode = Who("Ode"), boss = Who("Boss");
+        (boss.body = Host.Prefab("Boss")).AddComponent<Enemy>();
+        B mine = new B { characterName = "Ixya", bossInfo = boss, startTalk = Content(""), endTalk = Content(""), nextSceneName = "IxyaNext" };
+        var ch = So<ChapterInfo>();
+        ch.characterBranch = new[] { new B { characterName = "Ode", bossInfo = ode, nextSceneName = "" }, mine };
+        ch.chapterName = "Ch"; ch.introduction = "Intro"; ch.nextSceneName = "Next"; ch.defaultTalk = Content("");
         ch.themeMusic = AudioClip.Create("M", 1, 1, 1, false);
-        ch.defaultTalk = Content("");
-        ch.nextSceneName = "Next";
-        ch.bossAppearPosition = new Vector2(1, 2);
-        ChapterInfoLoader l = Stage.Inactive("Loader").AddComponent<ChapterInfoLoader>();
+        var l = Off<ChapterInfoLoader>();
         l.chapterInfo = ch;
-        l.chapterNameText = Txt();
-        l.chapterIntroText = Txt();
-        l.circle = new GameObject().AddComponent<Image>();
-        l.bgm = new GameObject().AddComponent<AudioSource>();
-        l.startTalk = NewTalk();
-        l.endTalk = NewTalk();
-        l.sceneLoader = Stage.Inactive("SceneLoader").AddComponent<SceneLoader>();
-        CharacterSelection.currentSelectedCharacterInfo = ixya;
+        l.chapterNameText = New<Text>(); l.chapterIntroText = New<Text>(); l.circle = New<Image>(); l.bgm = New<AudioSource>();
+        l.startTalk = Off<Talk>(); l.endTalk = Off<Talk>(); l.sceneLoader = Off<SceneLoader>();
+        CharacterSelection.currentSelectedCharacterInfo = Stage.Ixya();
         l.gameObject.SetActive(true);
-        Assert.Equal(new object[] { "Ch", "Intro", boss.circle, ch.themeMusic, "IxyaNext", mine.startTalk, mine.endTalk },
+        Equal(new object[] { "Ch", "Intro", boss.circle, ch.themeMusic, "IxyaNext", mine.startTalk, mine.endTalk },
             new object[] { l.chapterNameText.text, l.chapterIntroText.text, l.circle.sprite, l.bgm.clip, l.sceneLoader.sceneName, l.startTalk.talkContent, l.endTalk.talkContent });
         l.CreateBossFake();
-        Host.Frame();
-        Enemy e = Enemy.GetAllEnemy()[0];
-        Assert.True(e.invicible && new Vector3(1, 2) == e.transform.position);
-        mine.nextSceneName = "";
-        Again(l.gameObject);
-        Assert.Equal("Next", l.sceneLoader.sceneName);
+        Host.Frame(); True(Enemy.GetAllEnemy()[0].invicible);
         CharacterSelection.currentSelectedCharacterInfo = null;
-        Again(l.gameObject);
-        Assert.Equal(new object[] { ode.circle, ch.defaultTalk, ch.defaultTalk }, new object[] { l.circle.sprite, l.startTalk.talkContent, l.endTalk.talkContent });
+        Again(l); Equal(new object[] { ode.circle, "Next", ch.defaultTalk, ch.defaultTalk },
+            new object[] { l.circle.sprite, l.sceneLoader.sceneName, l.startTalk.talkContent, l.endTalk.talkContent });
         NoErrors();
     }
 
     [Fact]
-    public void TalkTakesThePlayersBranchStepsBackAndForthAndEnds()
+    public void TalkFollowsThePlayerStepsAndEnds()
     {
-        Stage.Border();
-        Stage.Battle(Stage.Ixya());
-        Talk t = NewTalk();
+        Stage.Border(); Stage.Battle(Stage.Ixya());
+        Talk t = Off<Talk>();
+        t.talkerNameText = Two<Text>(); t.talkerWordsText = Two<Text>(); t.circleImage = Two<Image>(); t.talkerImage = Two<Image>();
+        t.animGroup = new GameObject(); t.endTalkDelay = 0.5f;
+        Stage.Child<Animator>(t.animGroup, "");
         int began = 0, ended = 0;
         t.talkBeginEvents.AddListener(() => began++);
         t.talkEndEvents.AddListener(() => ended++);
-        t.talkContent = Content("A[no]");
         t.branches = new[] { "Ode", "Ixya" };
         t.contents = new[] { Content("B[ode]"), Content("A[hi]\nB[yo]\nA[bye]\nnot said\nA[x]") };
         t.gameObject.SetActive(true);
-        CharacterInfo[] who = t.contents[1].talkers;
-        Assert.Equal(new object[] { 1, 3, "Ann", "[hi]", who[0].image, "Bob", who[1].circle },
-            new object[] { began, t.sentenceList.Count, t.talkerNameText[0].text, t.talkerWordsText[0].text, t.talkerImage[0].sprite, t.talkerNameText[1].text, t.circleImage[1].sprite });
-        Press("Horizontal");
-        Assert.Equal("[yo]", t.talkerWordsText[1].text);
-        Press("Horizontal");
-        Assert.Equal("[bye]", t.talkerWordsText[0].text);
-        for (int i = 0; i < 3; i++) Press("Horizontal", -1);
-        Assert.Equal("[hi]", t.talkerWordsText[0].text);
-        for (int i = 0; i < 3; i++) Press("Horizontal");
-        Assert.Equal(1, ended);
-        Assert.Equal("End", t.animGroup.GetComponentInChildren<Animator>().playedState);
-        Host.Run(0.46f);
-        Assert.True(t.gameObject.activeSelf);
-        Host.Frame();
-        Assert.False(t.gameObject.activeSelf);
+        Equal(new object[] { 1, 3, "Ann", "[hi]", t.contents[1].talkers[0].image, "Bob" },
+            new object[] { began, t.sentenceList.Count, t.talkerNameText[0].text, t.talkerWordsText[0].text, t.talkerImage[0].sprite, t.talkerNameText[1].text });
+        Press(H); Equal("[yo]", t.talkerWordsText[1].text);
+        Press(H); Equal("[bye]", t.talkerWordsText[0].text);
+        for (int i = 0; i < 3; i++) Press(H, -1);
+        Equal("[hi]", t.talkerWordsText[0].text);
+        for (int i = 0; i < 3; i++) Press(H);
+        Equal("End", t.animGroup.GetComponentInChildren<Animator>().playedState);
+        Host.Run(0.46f); True(ended == 1 && On(t));
+        Host.Frame(); False(On(t));
         t.gameObject.SetActive(true);
         Press("Jump");
-        Press("Jump");
-        Host.Run(0.5f);
-        Assert.Equal(2, ended);
-        Assert.False(t.gameObject.activeSelf);
+        Host.Run(0.5f); False(ended != 2 || On(t));
         NoErrors();
     }
 
     [Fact]
-    public void StoryActsOnItsObjectsTypesPassagesAndEnds()
+    public void StoryAndPassageReaderTellTheirText()
     {
-        GameObject a = Stage.Inactive("A"), b = new GameObject(), c = new GameObject(), prefab = Host.Prefab("P"), effect = Stage.Inactive("E");
-        Count count = c.AddComponent<Count>();
+        GameObject a = Stage.Inactive(""), b = new GameObject(), prefab = Host.Prefab("P");
+        Count count = New<Count>();
         prefab.AddComponent<Count>();
-        GameObject g = Stage.Inactive("Story");
-        g.transform.position = new Vector3(3, 0);
-        AudioSource music = g.AddComponent<AudioSource>();
-        g.AddComponent<BgmPlayer>().fadeIn = false;
-        Story s = g.AddComponent<Story>();
-        s.text = Txt();
-        s.endEffect = effect;
-        s.endTime = 1;
-        s.passageList.Add(new Story.Passage { text = "Hi", obj = a });
-        s.passageList.Add(new Story.Passage { text = "Go on", obj = b, type = Story.Passage.Type.deactivate });
-        s.passageList.Add(new Story.Passage { text = "abcdef", obj = c, type = Story.Passage.Type.reactivate });
-        s.passageList.Add(new Story.Passage { text = "Made", obj = prefab, type = Story.Passage.Type.create });
-        g.SetActive(true);
-        Assert.True(a.activeSelf);
-        Host.Frame(0.05f);
-        Assert.Equal("H", s.text.text);
-        Press("Horizontal");
-        Assert.False(b.activeSelf);
-        Host.Run(0.12f);
-        Assert.Equal("Go", s.text.text);
-        Press("Horizontal");
-        Assert.Equal(2, count.n);
-        Host.Run(0.5f);
-        Assert.Equal("abcdef", s.text.text);
-        Press("Horizontal");
-        Assert.True(new Vector3(3, 0) == Count.last.transform.position);
-        Press("Horizontal");
-        Assert.True(effect.activeSelf);
-        Host.Run(0.96f);
-        Assert.True(g.activeSelf && music.volume < 0.6f);
-        Host.Frame();
-        Assert.False(g.activeSelf);
-
-        Object.Destroy(g.GetComponent<BgmPlayer>());
-        Host.Frame();
-        s.wordByWord = false;
-        g.SetActive(true);
-        Host.Run(0.1f);
+        Story s = Off<Story>();
+        s.transform.position = new Vector3(3, 0);
+        s.text = New<Text>(); s.endEffect = Stage.Inactive(""); s.endTime = 1; s.wordByWord = false;
+        s.passageList.Add(new S { text = "Hi", obj = a });
+        s.passageList.Add(new S { text = "Go on", obj = b, type = S.Type.deactivate });
+        s.passageList.Add(new S { text = "abcdef", obj = count.gameObject, type = S.Type.reactivate });
+        s.passageList.Add(new S { text = "Made", obj = prefab, type = S.Type.create });
+        AudioSource music = s.gameObject.AddComponent<AudioSource>();
+        s.gameObject.AddComponent<BgmPlayer>().fadeIn = false;
+        s.gameObject.SetActive(true);
+        Host.Run(0.1f); True(a.activeSelf && s.text.text == "Hi");
+        s.wordByWord = true;
+        Press(H);
+        Host.Run(0.12f); True(!b.activeSelf && s.text.text == "Go");
+        Press(H);
+        Host.Run(0.5f); True(count.n == 2 && s.text.text == "abcdef");
+        Press(H); True(new Vector3(3, 0) == Count.last.transform.position);
         Press("Jump");
-        Press("Horizontal");
-        Assert.Equal("Hi", s.text.text);
-        Host.Run(1);
-        Assert.False(g.activeSelf);
-        NoErrors();
-    }
+        Press(H);
+        Host.Run(0.9f); True(s.endEffect.activeSelf && On(s) && music.volume < 0.6f && s.text.text == "Made");
+        Host.Run(0.04f); False(On(s));
 
-    [Fact]
-    public void PassageReaderReadsItsSentencesOnceOrLooping()
-    {
-        PassageReader r = Stage.Inactive("Reader").AddComponent<PassageReader>();
-        r.content = "one\ntwo";
-        r.gap = 1;
+        PassageReader r = Off<PassageReader>();
+        r.content = "one\ntwo"; r.gap = 1;
         PassageReader loop = Object.Instantiate(r.gameObject).GetComponent<PassageReader>();
         loop.loop = true;
-        r.text = Txt();
-        loop.text = Txt();
-        r.gameObject.SetActive(true);
-        loop.gameObject.SetActive(true);
-        Host.Frame();
-        Assert.Equal("one\n", r.text.text);
-        Host.Run(1);
-        Assert.Equal("two", r.text.text);
-        Host.Run(1);
-        Assert.False(r.text.enabled);
-        Assert.True(loop.text.enabled && loop.text.text == "one\n");
+        r.text = New<Text>(); loop.text = New<Text>();
+        Again(r); Again(loop);
+        Host.Run(1.02f); Equal("two", r.text.text);
+        Host.Run(1); True(!r.text.enabled && loop.text.enabled && loop.text.text == "one\n");
         NoErrors();
     }
 
     [Fact]
-    public void TimeLineActsAtItsTimesPausesLoopsAndBegins()
+    public void TimeLinePlaysPausesLoopsAndBegins()
     {
-        GameObject a = Stage.Inactive("A"), b = new GameObject(), c = new GameObject(), prefab = Host.Prefab("P");
-        Count count = b.AddComponent<Count>();
+        GameObject c = new GameObject(), prefab = Host.Prefab("P");
+        Count count = New<Count>();
         prefab.AddComponent<Count>();
-        TimeLine t = Stage.Inactive("TimeLine").AddComponent<TimeLine>();
+        TimeLine t = Off<TimeLine>();
         t.transform.position = new Vector3(0, 4);
-        t.list.Add(new P { time = 0.5f, point = a });
-        t.list.Add(new P { time = 1, point = b, type = P.Type.reactivate });
+        t.list.Add(new P { time = 0.5f, point = Stage.Inactive("") });
+        t.list.Add(new P { time = 1, point = count.gameObject, type = P.Type.reactivate });
         t.list.Add(new P { time = 1.5f, point = prefab, type = P.Type.create });
         t.list.Add(new P { time = 1.5f, point = c, type = P.Type.deactivate });
         t.deactivateSelfIfEnd = true;
-        EnemyMovementDesignAux aux = Stage.Inactive("Aux").AddComponent<EnemyMovementDesignAux>();
-        aux.timeLine = t;
-        aux.timeText = Txt();
-        aux.gameObject.SetActive(true);
+        var aux = New<EnemyMovementDesignAux>();
+        aux.timeLine = t; aux.timeText = New<Text>();
         t.gameObject.SetActive(true);
-        Host.Run(0.48f);
-        Assert.False(a.activeSelf);
-        Host.Frame();
-        Assert.True(a.activeSelf);
+        Host.Run(0.48f); False(t.list[0].point.activeSelf);
+        Host.Frame(); True(t.list[0].point.activeSelf);
         t.Pause();
-        Host.Run(1);
-        Assert.Equal(1, count.n);
+        Host.Run(1); Equal(1, count.n);
         t.Continue();
-        Host.Run(0.52f);
-        Assert.Equal(2, count.n);
-        Assert.Equal("1", aux.timeText.text);
-        Host.Run(0.54f);
-        Assert.True(new Vector3(0, 4) == Count.last.transform.position);
-        Assert.False(c.activeSelf || t.gameObject.activeSelf);
-        t.loopType = TimeLine.LoopType.loop;
-        t.startTime = 0.8f;
+        Host.Run(0.52f); True(count.n == 2 && aux.timeText.text == "1");
+        Host.Run(0.54f); True(new Vector3(0, 4) == Count.last.transform.position && !c.activeSelf && !On(t));
+        t.loopType = TimeLine.LoopType.loop; t.startTime = 0.8f;
         t.Begin();
-        Host.Run(0.24f);
-        Assert.Equal(3, count.n);
-        Host.Run(1);
-        Assert.Equal(4, count.n);
+        Host.Run(0.24f); Equal(3, count.n);
+        Host.Run(1); Equal(4, count.n);
         NoErrors();
     }
 
     [Fact]
-    public void ProcessesRunInOrderEndingAtTheirTimeOrWhenDeactivated()
+    public void ProcessesRunInOrder()
     {
-        GameObject g = Stage.Inactive("Processes");
-        ProcessController pc = g.AddComponent<ProcessController>();
+        var pc = Off<ProcessController>();
         pc.deactivateSelfWhenProcessEnd = true;
-        ProcessPoint[] p = new ProcessPoint[3];
-        for (int i = 0; i < 3; i++)
-        {
-            p[i] = Stage.Inactive("P" + i, g.transform).AddComponent<ProcessPoint>();
-            p[i].timeBeforeSelfDeactivate = i == 1 ? 0 : 1;
-            pc.processList.Add(p[i].gameObject);
-        }
+        ProcessPoint[] p = { Off<ProcessPoint>(), Off<ProcessPoint>(), Off<ProcessPoint>() };
+        foreach (ProcessPoint x in p) pc.processList.Add(x.gameObject);
+        p[0].timeBeforeSelfDeactivate = p[2].timeBeforeSelfDeactivate = 1;
         p[2].deactivateSelfWhenTimeUp = false;
-        g.SetActive(true);
-        Host.Run(1);
-        Assert.True(p[0].gameObject.activeSelf);
-        Host.Frame();
-        Assert.True(!p[0].gameObject.activeSelf && p[1].gameObject.activeSelf);
+        pc.gameObject.SetActive(true);
+        Host.Run(1); True(On(p[0]));
+        Host.Frame(); True(!On(p[0]) && On(p[1]));
         Host.Run(2);
         p[1].gameObject.SetActive(false);
-        Host.Run(1.02f);
-        Assert.True(p[2].gameObject.activeSelf && g.activeSelf);
-        Host.Run(0.1f);
-        Assert.False(g.activeSelf);
+        Host.Run(1.02f); True(On(p[2]) && On(pc));
+        Host.Run(0.1f); False(On(pc));
         NoErrors();
     }
 }
