@@ -66,7 +66,7 @@ public class Story : MonoBehaviour {
                 GetComponent<BgmPlayer>().End();
             }
 
-            if (!IsInvoking())
+            if (!IsInvoking("SkipAux"))
                 Invoke("SkipAux", endTime);
             return;
         }
@@ -108,7 +108,7 @@ public class Story : MonoBehaviour {
     }
     void Skip()
     {
-        if (!IsInvoking())
+        if (!IsInvoking("SkipAux"))
         {
             Debug.Log("SkipStart");
             Invoke("SkipAux", endTime);
@@ -131,6 +131,7 @@ public class Story : MonoBehaviour {
         else
         {
             text.text = string.Empty;
+            StopAllCoroutines();
             StartCoroutine(WordByWord());
         }
     }

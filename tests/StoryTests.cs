@@ -1,0 +1,181 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Xunit.Assert;
+using B = ChapterInfo.CharacterBranch;
+using P = TimeLine.TimePoint;
+using S = Story.Passage;
+
+public class StoryTests : HostTest
+{
+    const string H = "Horizontal";
+    class Count : MonoBehaviour { public static Count last; public int n; void OnEnable() { n++; last = this; } }
+
+    static C[] Two<C>() where C : Component => new[] { New<C>(), New<C>() };
+    static C New<C>() where C : Component => new GameObject().AddComponent<C>();
+    static C Off<C>() where C : Component => Stage.Inactive("").AddComponent<C>();
+    static T So<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();
+    static bool On(Component c) => c.gameObject.activeSelf;
+    static void Again(Component c) { c.gameObject.SetActive(false); c.gameObject.SetActive(true); }
+    static void Press(string b, float v = 1) { Input.SetAxis(b, v); Host.Frame(); Input.SetAxis(b, 0); Host.Frame(); }
+
+    static CharacterInfo Who(string name)
+    {
+        var c = So<CharacterInfo>();
+        c.characterName = name; c.image = c.circle = new Sprite();
+        return c;
+    }
+
+    static TalkContent Content(string text)
+    {
+        var c = So<TalkContent>();
+        c.talkers = new[] { Who("Ann"), Who("Bob") }; c.talkerNameInContent = new[] { "A", "B" };
+        c.content = text; c.markBetweenNameAndWords = "[";
+        return c;
+    }
+
+    [Fact]
+    public void ChapterIntroFollowsTheBranchElseDefaults()
+    {
+        Stage.Border();
+        CharacterInfo ode = Who("Ode"), boss = Who("Boss");
+        (boss.body = Host.Prefab("Boss")).AddComponent<Enemy>();
+        B mine = new B { characterName = "Ixya", bossInfo = boss, startTalk = Content(""), endTalk = Content(""), nextSceneName = "IxyaNext" };
+        var ch = So<ChapterInfo>();
+        ch.characterBranch = new[] { new B { characterName = "Ode", bossInfo = ode, nextSceneName = "" }, mine };
+        ch.chapterName = "Ch"; ch.introduction = "Intro"; ch.nextSceneName = "Next"; ch.defaultTalk = Content("");
+        ch.themeMusic = AudioClip.Create("M", 1, 1, 1, false);
+        var l = Off<ChapterInfoLoader>();
+        l.chapterInfo = ch;
+        l.chapterNameText = New<Text>(); l.chapterIntroText = New<Text>(); l.circle = New<Image>(); l.bgm = New<AudioSource>();
+        l.startTalk = Off<Talk>(); l.endTalk = Off<Talk>(); l.sceneLoader = Off<SceneLoader>();
+        CharacterSelection.currentSelectedCharacterInfo = Stage.Ixya();
+        l.gameObject.SetActive(true);
+        Equal(new object[] { "Ch", "Intro", boss.circle, ch.themeMusic, "IxyaNext", mine.startTalk, mine.endTalk },
+            new object[] { l.chapterNameText.text, l.chapterIntroText.text, l.circle.sprite, l.bgm.clip, l.sceneLoader.sceneName, l.startTalk.talkContent, l.endTalk.talkContent });
+        l.CreateBossFake();
+        Host.Frame(); True(Enemy.GetAllEnemy()[0].invicible);
+        CharacterSelection.currentSelectedCharacterInfo = null;
+        Again(l); Equal(new object[] { ode.circle, "Next", ch.defaultTalk, ch.defaultTalk },
+            new object[] { l.circle.sprite, l.sceneLoader.sceneName, l.startTalk.talkContent, l.endTalk.talkContent });
+        NoErrors();
+    }
+
+    [Fact]
+    public void TalkFollowsThePlayerStepsAndEnds()
+    {
+        Stage.Border(); Stage.Battle(Stage.Ixya());
+        Talk t = Off<Talk>();
+        t.talkerNameText = Two<Text>(); t.talkerWordsText = Two<Text>(); t.circleImage = Two<Image>(); t.talkerImage = Two<Image>();
+        t.animGroup = new GameObject(); t.endTalkDelay = 0.5f;
+        Stage.Child<Animator>(t.animGroup, "");
+        int began = 0, ended = 0;
+        t.talkBeginEvents.AddListener(() => began++);
+        t.talkEndEvents.AddListener(() => ended++);
+        t.branches = new[] { "Ode", "Ixya" };
+        t.contents = new[] { Content("B[ode]"), Content("A[hi]\nB[yo]\nA[bye]\nnot said\nA[x]") };
+        t.gameObject.SetActive(true);
+        Equal(new object[] { 1, 3, "Ann", "[hi]", t.contents[1].talkers[0].image, "Bob" },
+            new object[] { began, t.sentenceList.Count, t.talkerNameText[0].text, t.talkerWordsText[0].text, t.talkerImage[0].sprite, t.talkerNameText[1].text });
+        Press(H); Equal("[yo]", t.talkerWordsText[1].text);
+        Press(H); Equal("[bye]", t.talkerWordsText[0].text);
+        for (int i = 0; i < 3; i++) Press(H, -1);
+        Equal("[hi]", t.talkerWordsText[0].text);
+        for (int i = 0; i < 3; i++) Press(H);
+        Equal("End", t.animGroup.GetComponentInChildren<Animator>().playedState);
+        Host.Run(0.46f); True(ended == 1 && On(t));
+        Host.Frame(); False(On(t));
+        t.gameObject.SetActive(true);
+        Press("Jump");
+        Host.Run(0.5f); False(ended != 2 || On(t));
+        NoErrors();
+    }
+
+    [Fact]
+    public void StoryAndPassageReaderTellTheirText()
+    {
+        GameObject a = Stage.Inactive(""), b = new GameObject(), prefab = Host.Prefab("P");
+        Count count = New<Count>();
+        prefab.AddComponent<Count>();
+        Story s = Off<Story>();
+        s.transform.position = new Vector3(3, 0);
+        s.text = New<Text>(); s.endEffect = Stage.Inactive(""); s.endTime = 1; s.wordByWord = false;
+        s.passageList.Add(new S { text = "Hi", obj = a });
+        s.passageList.Add(new S { text = "Go on", obj = b, type = S.Type.deactivate });
+        s.passageList.Add(new S { text = "abcdef", obj = count.gameObject, type = S.Type.reactivate });
+        s.passageList.Add(new S { text = "Made", obj = prefab, type = S.Type.create });
+        AudioSource music = s.gameObject.AddComponent<AudioSource>();
+        s.gameObject.AddComponent<BgmPlayer>().fadeIn = false;
+        s.gameObject.SetActive(true);
+        Host.Run(0.1f); True(a.activeSelf && s.text.text == "Hi");
+        s.wordByWord = true;
+        Press(H);
+        Host.Run(0.12f); True(!b.activeSelf && s.text.text == "Go");
+        Press(H);
+        Host.Run(0.5f); True(count.n == 2 && s.text.text == "abcdef");
+        Press(H); True(new Vector3(3, 0) == Count.last.transform.position);
+        Press("Jump");
+        Press(H);
+        Host.Run(0.9f); True(s.endEffect.activeSelf && On(s) && music.volume < 0.6f && s.text.text == "Made");
+        Host.Run(0.04f); False(On(s));
+
+        PassageReader r = Off<PassageReader>();
+        r.content = "one\ntwo"; r.gap = 1;
+        PassageReader loop = Object.Instantiate(r.gameObject).GetComponent<PassageReader>();
+        loop.loop = true;
+        r.text = New<Text>(); loop.text = New<Text>();
+        Again(r); Again(loop);
+        Host.Run(1.02f); Equal("two", r.text.text);
+        Host.Run(1); True(!r.text.enabled && loop.text.enabled && loop.text.text == "one\n");
+        NoErrors();
+    }
+
+    [Fact]
+    public void TimeLinePlaysPausesLoopsAndBegins()
+    {
+        GameObject c = new GameObject(), prefab = Host.Prefab("P");
+        Count count = New<Count>();
+        prefab.AddComponent<Count>();
+        TimeLine t = Off<TimeLine>();
+        t.transform.position = new Vector3(0, 4);
+        t.list.Add(new P { time = 0.5f, point = Stage.Inactive("") });
+        t.list.Add(new P { time = 1, point = count.gameObject, type = P.Type.reactivate });
+        t.list.Add(new P { time = 1.5f, point = prefab, type = P.Type.create });
+        t.list.Add(new P { time = 1.5f, point = c, type = P.Type.deactivate });
+        t.deactivateSelfIfEnd = true;
+        var aux = New<EnemyMovementDesignAux>();
+        aux.timeLine = t; aux.timeText = New<Text>();
+        t.gameObject.SetActive(true);
+        Host.Run(0.48f); False(t.list[0].point.activeSelf);
+        Host.Frame(); True(t.list[0].point.activeSelf);
+        t.Pause();
+        Host.Run(1); Equal(1, count.n);
+        t.Continue();
+        Host.Run(0.52f); True(count.n == 2 && aux.timeText.text == "1");
+        Host.Run(0.54f); True(new Vector3(0, 4) == Count.last.transform.position && !c.activeSelf && !On(t));
+        t.loopType = TimeLine.LoopType.loop; t.startTime = 0.8f;
+        t.Begin();
+        Host.Run(0.24f); Equal(3, count.n);
+        Host.Run(1); Equal(4, count.n);
+        NoErrors();
+    }
+
+    [Fact]
+    public void ProcessesRunInOrder()
+    {
+        var pc = Off<ProcessController>();
+        pc.deactivateSelfWhenProcessEnd = true;
+        ProcessPoint[] p = { Off<ProcessPoint>(), Off<ProcessPoint>(), Off<ProcessPoint>() };
+        foreach (ProcessPoint x in p) pc.processList.Add(x.gameObject);
+        p[0].timeBeforeSelfDeactivate = p[2].timeBeforeSelfDeactivate = 1;
+        p[2].deactivateSelfWhenTimeUp = false;
+        pc.gameObject.SetActive(true);
+        Host.Run(1); True(On(p[0]));
+        Host.Frame(); True(!On(p[0]) && On(p[1]));
+        Host.Run(2);
+        p[1].gameObject.SetActive(false);
+        Host.Run(1.02f); True(On(p[2]) && On(pc));
+        Host.Run(0.1f); False(On(pc));
+        NoErrors();
+    }
+}
