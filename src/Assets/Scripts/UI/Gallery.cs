@@ -30,6 +30,7 @@ public class Gallery : MonoBehaviour
             g.GetComponentInChildren<Text>().text = ci.characterName;
             g.SetActive(true);
             g.GetComponent<Button>().onClick.AddListener(() => ClickcharacterButton(ci));
+            g.GetComponent<Button>().onClick.AddListener(clickButtonGeneralEvent.Invoke);
                 
         }
 

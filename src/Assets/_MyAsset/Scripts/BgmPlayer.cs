@@ -86,6 +86,7 @@ public class BgmPlayer : MonoBehaviour {
     public void Restart()
     {
         this.isEnding = false;
+        this.CancelInvoke();
         this.sound.volume = originalVolume;
         this.sound.Play();
     }

@@ -20,6 +20,10 @@ public class MusicRoom : MonoBehaviour {
         for(int i = 0; i < musicList.Count; i++)
         {
             MusicInfo mi = musicList[i];
+            if (!mi.unlocked && !PlayerPrefs.HasKey(mi.Unlocker))
+            {
+                mi = lockedMusic;
+            }
             GameObject newButton = Instantiate(musicButton, musicButtonGroup);
             newButton.GetComponentInChildren<Text>().text = mi.musicName;
             newButton.SetActive(true);

@@ -56,6 +56,10 @@ public class SkillTreeUiPanel : MonoBehaviour {
 
         introductionGroup.SetActive(false);
         introductionGroup.SetActive(true);
+        int totalScore = PlayerPrefs.GetInt("TotalScore");
+        PlayerPrefs.SetInt("Level", totalScore / levelUpScore);
+        expText.text = "Exp : " + totalScore % levelUpScore + " / " + levelUpScore;
+        expBar.transform.localScale = new Vector3((float)(totalScore % levelUpScore) / levelUpScore, 1);
         levelText.text = "Lv " + PlayerPrefs.GetInt("Level");
         for (int i = 0; i < maxSelectableSkillCount; i++)
         {
