@@ -17,7 +17,7 @@ public class SceneLoader : MonoBehaviour
     }
     void LoadSceneAux()
     {
-        SceneManager.LoadScene(sceneName);
+        SceneManager.LoadScene(type == Type.ReloadCurrent ? SceneManager.GetActiveScene().name : sceneName);
         if (destroyPlayer && Player.current)
         {
             Destroy(Player.current.gameObject);
