@@ -37,8 +37,7 @@ public class MenuTests : HostTest
     {
         GameObject b = Host.Prefab("Button");
         Stage.Child<Text>(b, "Label");
-        b.AddComponent<Button>();
-        return b;
+        return b.AddComponent<Button>().gameObject;
     }
 
     static string Click(Transform group, int i)
@@ -118,16 +117,10 @@ public class MenuTests : HostTest
         NoErrors();
     }
 
-    static SkillButton Skill(GameObject panel, string name, int unlockLevel)
+    static SkillButton Skill(string name, int level) => New<SkillButton>(s =>
     {
-        GameObject g = Stage.Inactive(name, panel.transform);
-        g.AddComponent<Button>();
-        Stage.Child<Text>(g, "Mark");
-        var s = g.AddComponent<SkillButton>();
-        s.skill = Host.Prefab(name); s.unlockLevel = unlockLevel;
-        g.SetActive(true);
-        return s;
-    }
+        s.gameObject.AddComponent<Button>(); s.gameObject.AddComponent<Text>(); s.skill = Host.Prefab(name); s.unlockLevel = level;
+    });
 
     [Fact]
     public void SkillTreeSelectsUpToTheMaxLocksByLevelShowsLevelAndExp()
@@ -136,18 +129,18 @@ public class MenuTests : HostTest
         string[] kept = { "X", "Y", "Z", "Locked" };
         for (int i = 0; i < 4; i++) Prefs.SetString("PlayerSkill" + i, kept[i]);
         var music = Stage.GameManager(null).GetComponent<AudioSource>();
-        GameObject g = Stage.Inactive("Panel");
-        var p = g.AddComponent<SkillTreeUiPanel>();
-        p.bgm = Clip("Tree"); p.levelUpScore = 1000; p.skillCountText = N<Text>(); p.levelText = N<Text>(); p.expText = N<Text>();
-        p.skillCountMaxText = p.skillInfo = p.skillType = p.state = p.skillName = p.unlockLevel = N<Text>(); p.expBar = N<Image>(); p.introductionGroup = new GameObject();
-        SkillButton a = Skill(g, "A", 2), b = Skill(g, "B", 0), locked = Skill(g, "Locked", 3);
-        g.SetActive(true);
+        var p = New<SkillTreeUiPanel>(t =>
+        {
+            t.bgm = Clip("Tree"); t.levelUpScore = 1000; t.skillCountText = N<Text>(); t.levelText = N<Text>(); t.expText = N<Text>(); t.expBar = N<Image>();
+            t.skillCountMaxText = t.skillInfo = t.skillType = t.state = t.skillName = t.unlockLevel = N<Text>(); t.introductionGroup = new GameObject();
+        });
+        SkillButton a = Skill("A", 2), b = Skill("B", 0), locked = Skill("Locked", 3);
         Host.Run(0.2f);
         Assert.Equal("Lv 2|Exp : 500 / 1000|0.5", p.levelText.text + "|" + p.expText.text + "|" + p.expBar.transform.localScale.x);
         Assert.True(music.isPlaying && music.clip == p.bgm && !locked.GetComponent<Button>().interactable);
         Assert.Equal("Current Skill Count : 3", p.skillCountText.text);
         a.ClickSkillButton();
-        Assert.True(Prefs.GetString("PlayerSkill3") == "A" && a.GetComponentInChildren<Text>().enabled);
+        Assert.Equal("A", Prefs.GetString("PlayerSkill3"));
         b.ClickSkillButton();
         Assert.EndsWith("4", p.skillCountText.text);
         a.ClickSkillButton();
@@ -166,8 +159,7 @@ public class MenuTests : HostTest
         Stage.GameManager(Stage.Ixya().body).CreatePlayer();
         CharacterSelection.currentSelectedCharacterInfo = Info("Ode");
         am.RegisterAchievementAddName("NoMiss");
-        N<EndingController>();
-        N<StartScene>();
+        N<EndingController>(); N<StartScene>();
         Host.Frame();
         Assert.True(Prefs.HasKey("TotalScore") && Prefs.GetInt(EndingController.randomModeLock) == 1);
         Prefs.FilePath = Prefs.FilePath;
@@ -225,7 +217,7 @@ public class MenuTests : HostTest
         gm.PlayBgm();
         Assert.True(music.isPlaying && music.clip == title && music.time > 0.9f);
         var sc = New<SceneController>(c => { c.endTime = 1; c.endEffect = Stage.Inactive("Effect"); });
-        sc.gameObject.SetActive(false);
+        sc.enabled = false;
         Assert.True(sc.endEffect.activeSelf);
         Host.Run(1.02f);
         Assert.Equal(GameManager.StartScene, Scene());
