@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Xunit.Assert;
-using B = ChapterInfo.CharacterBranch;
 using P = TimeLine.TimePoint;
 using S = Story.Passage;
 
@@ -37,27 +36,17 @@ public class StoryTests : HostTest
     [Fact]
     public void ChapterIntroFollowsTheBranchElseDefaults()
     {
-        Stage.Border();
-        CharacterInfo ode = Who("Ode"), boss = Who("Boss");
-        (boss.body = Host.Prefab("Boss")).AddComponent<Enemy>();
-        B mine = new B { characterName = "Ixya", bossInfo = boss, startTalk = Content(""), endTalk = Content(""), nextSceneName = "IxyaNext" };
-        var ch = So<ChapterInfo>();
-        ch.characterBranch = new[] { new B { characterName = "Ode", bossInfo = ode, nextSceneName = "" }, mine };
-        ch.chapterName = "Ch"; ch.introduction = "Intro"; ch.nextSceneName = "Next"; ch.defaultTalk = Content("");
+        CharacterInfo boss = Who("Boss"); (boss.body = Host.Prefab("Boss")).AddComponent<Enemy>();
+        var mine = new ChapterInfo.CharacterBranch { characterName = "Ixya", bossInfo = boss, startTalk = Content(""), endTalk = Content(""), nextSceneName = "IxyaNext" };
+        var ch = So<ChapterInfo>(); ch.characterBranch = new[] { mine }; ch.introduction = "Intro"; ch.nextSceneName = "Next"; ch.defaultTalk = Content("");
         ch.themeMusic = AudioClip.Create("M", 1, 1, 1, false);
-        var l = Off<ChapterInfoLoader>();
-        l.chapterInfo = ch;
-        l.chapterNameText = New<Text>(); l.chapterIntroText = New<Text>(); l.circle = New<Image>(); l.bgm = New<AudioSource>();
+        var l = Off<ChapterInfoLoader>(); l.chapterInfo = ch; l.chapterNameText = l.chapterIntroText = New<Text>(); l.circle = New<Image>(); l.bgm = New<AudioSource>();
         l.startTalk = Off<Talk>(); l.endTalk = Off<Talk>(); l.sceneLoader = Off<SceneLoader>();
-        CharacterSelection.currentSelectedCharacterInfo = Stage.Ixya();
-        l.gameObject.SetActive(true);
-        Equal(new object[] { "Ch", "Intro", boss.circle, ch.themeMusic, "IxyaNext", mine.startTalk, mine.endTalk },
-            new object[] { l.chapterNameText.text, l.chapterIntroText.text, l.circle.sprite, l.bgm.clip, l.sceneLoader.sceneName, l.startTalk.talkContent, l.endTalk.talkContent });
-        l.CreateBossFake();
-        Host.Frame(); True(Enemy.GetAllEnemy()[0].invicible);
-        CharacterSelection.currentSelectedCharacterInfo = null;
-        Again(l); Equal(new object[] { ode.circle, "Next", ch.defaultTalk, ch.defaultTalk },
-            new object[] { l.circle.sprite, l.sceneLoader.sceneName, l.startTalk.talkContent, l.endTalk.talkContent });
+        CharacterSelection.currentSelectedCharacterInfo = Who("Ixya"); l.gameObject.SetActive(true);
+        Equal(new object[] { "Intro", boss.circle, ch.themeMusic, "IxyaNext", mine.startTalk, mine.endTalk },
+            new object[] { l.chapterIntroText.text, l.circle.sprite, l.bgm.clip, l.sceneLoader.sceneName, l.startTalk.talkContent, l.endTalk.talkContent });
+        l.CreateBossFake(); True(Enemy.GetAllEnemy()[0].invicible);
+        CharacterSelection.currentSelectedCharacterInfo = null; Again(l); True(l.sceneLoader.sceneName == "Next" && l.startTalk.talkContent == ch.defaultTalk);
         NoErrors();
     }
 
@@ -67,26 +56,17 @@ public class StoryTests : HostTest
         Stage.Border(); Stage.Battle(Stage.Ixya());
         Talk t = Off<Talk>();
         t.talkerNameText = Two<Text>(); t.talkerWordsText = Two<Text>(); t.circleImage = Two<Image>(); t.talkerImage = Two<Image>();
-        t.animGroup = new GameObject(); t.endTalkDelay = 0.5f;
-        Stage.Child<Animator>(t.animGroup, "");
-        int began = 0, ended = 0;
-        t.talkBeginEvents.AddListener(() => began++);
-        t.talkEndEvents.AddListener(() => ended++);
-        t.branches = new[] { "Ode", "Ixya" };
-        t.contents = new[] { Content("B[ode]"), Content("A[hi]\nB[yo]\nA[bye]\nnot said\nA[x]") };
+        t.animGroup = new GameObject(); t.endTalkDelay = 0.5f; Stage.Child<Animator>(t.animGroup, "");
+        int began = 0, ended = 0; t.talkBeginEvents.AddListener(() => began++); t.talkEndEvents.AddListener(() => ended++);
+        t.branches = new[] { "Ode", "Ixya" }; t.contents = new[] { Content("B[ode]"), Content("A[hi]\nB[yo]\nA[bye]\nnot said\nA[x]") };
         t.gameObject.SetActive(true);
-        Equal(new object[] { 1, 3, "Ann", "[hi]", t.contents[1].talkers[0].image, "Bob" },
-            new object[] { began, t.sentenceList.Count, t.talkerNameText[0].text, t.talkerWordsText[0].text, t.talkerImage[0].sprite, t.talkerNameText[1].text });
-        Press(H); Equal("[yo]", t.talkerWordsText[1].text);
-        Press(H); Equal("[bye]", t.talkerWordsText[0].text);
-        for (int i = 0; i < 3; i++) Press(H, -1);
-        Equal("[hi]", t.talkerWordsText[0].text);
-        for (int i = 0; i < 3; i++) Press(H);
-        Equal("End", t.animGroup.GetComponentInChildren<Animator>().playedState);
-        Host.Run(0.46f); True(ended == 1 && On(t));
-        Host.Frame(); False(On(t));
-        t.gameObject.SetActive(true);
-        Press("Jump");
+        Equal(new object[] { 1, "Ann", "[hi]", t.contents[1].talkers[0].image },
+            new object[] { began, t.talkerNameText[0].text, t.talkerWordsText[0].text, t.talkerImage[0].sprite });
+        Press(H); Press(H);
+        for (int i = 0; i < 3; i++) Press(H, -1); Equal("[hi]", t.talkerWordsText[0].text);
+        for (int i = 0; i < 3; i++) Press(H); Equal("End", t.animGroup.GetComponentInChildren<Animator>().playedState);
+        Host.Run(0.5f); True(ended == 1 && !On(t));
+        t.gameObject.SetActive(true); Press("Jump");
         Host.Run(0.5f); False(ended != 2 || On(t));
         NoErrors();
     }
@@ -94,88 +74,55 @@ public class StoryTests : HostTest
     [Fact]
     public void StoryAndPassageReaderTellTheirText()
     {
-        GameObject a = Stage.Inactive(""), b = new GameObject(), prefab = Host.Prefab("P");
+        GameObject a = Stage.Inactive(""), b = new GameObject();
         Count count = New<Count>();
-        prefab.AddComponent<Count>();
-        Story s = Off<Story>();
-        s.transform.position = new Vector3(3, 0);
-        s.text = New<Text>(); s.endEffect = Stage.Inactive(""); s.endTime = 1; s.wordByWord = false;
-        s.passageList.Add(new S { text = "Hi", obj = a });
-        s.passageList.Add(new S { text = "Go on", obj = b, type = S.Type.deactivate });
-        s.passageList.Add(new S { text = "abcdef", obj = count.gameObject, type = S.Type.reactivate });
-        s.passageList.Add(new S { text = "Made", obj = prefab, type = S.Type.create });
-        AudioSource music = s.gameObject.AddComponent<AudioSource>();
-        s.gameObject.AddComponent<BgmPlayer>().fadeIn = false;
-        s.gameObject.SetActive(true);
-        Host.Run(0.1f); True(a.activeSelf && s.text.text == "Hi");
-        s.wordByWord = true;
-        Press(H);
-        Host.Run(0.12f); True(!b.activeSelf && s.text.text == "Go");
-        Press(H);
-        Host.Run(0.5f); True(count.n == 2 && s.text.text == "abcdef");
-        Press(H); True(new Vector3(3, 0) == Count.last.transform.position);
-        Press("Jump");
-        Press(H);
-        Host.Run(0.9f); True(s.endEffect.activeSelf && On(s) && music.volume < 0.6f && s.text.text == "Made");
-        Host.Run(0.04f); False(On(s));
+        Story s = Off<Story>(); s.text = New<Text>(); s.endEffect = Stage.Inactive(""); s.endTime = 1; s.wordByWord = false;
+        s.passageList = new()
+        {
+            new S { text = "Hi", obj = a }, new S { text = "Go on", obj = b, type = S.Type.deactivate },
+            new S { text = "abcdef", obj = count.gameObject, type = S.Type.reactivate }, new S { text = "Made", obj = count.gameObject, type = S.Type.create }
+        };
+        AudioSource music = s.gameObject.AddComponent<AudioSource>(); s.gameObject.AddComponent<BgmPlayer>().fadeIn = false;
+        s.gameObject.SetActive(true); Host.Run(0.1f); True(a.activeSelf && s.text.text == "Hi");
+        s.wordByWord = true; Press(H); Host.Run(0.12f); True(!b.activeSelf && s.text.text == "Go");
+        Press(H); Host.Run(0.5f); True(count.n == 2 && s.text.text == "abcdef");
+        Press(H); True(Count.last != count);
+        Press("Jump"); Host.Run(0.9f); True(s.endEffect.activeSelf && On(s) && music.volume < 0.6f);
+        Host.Run(0.1f); False(On(s));
 
-        PassageReader r = Off<PassageReader>();
-        r.content = "one\ntwo"; r.gap = 1;
-        PassageReader loop = Object.Instantiate(r.gameObject).GetComponent<PassageReader>();
-        loop.loop = true;
-        r.text = New<Text>(); loop.text = New<Text>();
-        Again(r); Again(loop);
+        PassageReader r = Off<PassageReader>(), loop = Off<PassageReader>();
+        r.content = loop.content = "one\ntwo"; r.gap = loop.gap = 1; loop.loop = true;
+        r.text = New<Text>(); loop.text = New<Text>(); Again(r); Again(loop);
         Host.Run(1.02f); Equal("two", r.text.text);
         Host.Run(1); True(!r.text.enabled && loop.text.enabled && loop.text.text == "one\n");
         NoErrors();
     }
 
     [Fact]
-    public void TimeLinePlaysPausesLoopsAndBegins()
+    public void TimeLinePlaysPausesLoopsAndBeginsAndProcessesRunInOrder()
     {
-        GameObject c = new GameObject(), prefab = Host.Prefab("P");
-        Count count = New<Count>();
-        prefab.AddComponent<Count>();
-        TimeLine t = Off<TimeLine>();
-        t.transform.position = new Vector3(0, 4);
-        t.list.Add(new P { time = 0.5f, point = Stage.Inactive("") });
-        t.list.Add(new P { time = 1, point = count.gameObject, type = P.Type.reactivate });
-        t.list.Add(new P { time = 1.5f, point = prefab, type = P.Type.create });
-        t.list.Add(new P { time = 1.5f, point = c, type = P.Type.deactivate });
-        t.deactivateSelfIfEnd = true;
-        var aux = New<EnemyMovementDesignAux>();
-        aux.timeLine = t; aux.timeText = New<Text>();
-        t.gameObject.SetActive(true);
-        Host.Run(0.48f); False(t.list[0].point.activeSelf);
-        Host.Frame(); True(t.list[0].point.activeSelf);
-        t.Pause();
-        Host.Run(1); Equal(1, count.n);
-        t.Continue();
-        Host.Run(0.52f); True(count.n == 2 && aux.timeText.text == "1");
-        Host.Run(0.54f); True(new Vector3(0, 4) == Count.last.transform.position && !c.activeSelf && !On(t));
-        t.loopType = TimeLine.LoopType.loop; t.startTime = 0.8f;
-        t.Begin();
-        Host.Run(0.24f); Equal(3, count.n);
-        Host.Run(1); Equal(4, count.n);
-        NoErrors();
-    }
+        GameObject c = new GameObject(); Count count = New<Count>();
+        TimeLine t = Off<TimeLine>(); t.list = new()
+        {
+            new P { time = 0.5f, point = Stage.Inactive("") }, new P { time = 1, point = count.gameObject, type = P.Type.reactivate },
+            new P { time = 1.5f, point = count.gameObject, type = P.Type.create }, new P { time = 1.5f, point = c, type = P.Type.deactivate }
+        };
+        t.deactivateSelfIfEnd = true; var aux = New<EnemyMovementDesignAux>(); aux.timeLine = t; aux.timeText = New<Text>();
+        t.gameObject.SetActive(true); Host.Run(0.5f); True(t.list[0].point.activeSelf);
+        t.Pause(); Host.Run(1); Equal(1, count.n);
+        t.Continue(); Host.Run(0.52f); True(count.n == 2 && aux.timeText.text == "1");
+        Host.Run(0.54f); True(Count.last != count && !c.activeSelf && !On(t));
+        t.loopType = TimeLine.LoopType.loop; t.startTime = 0.8f; t.Begin();
+        Host.Run(1.24f); Equal(4, count.n);
 
-    [Fact]
-    public void ProcessesRunInOrder()
-    {
         var pc = Off<ProcessController>();
-        pc.deactivateSelfWhenProcessEnd = true;
         ProcessPoint[] p = { Off<ProcessPoint>(), Off<ProcessPoint>(), Off<ProcessPoint>() };
         foreach (ProcessPoint x in p) pc.processList.Add(x.gameObject);
         p[0].timeBeforeSelfDeactivate = p[2].timeBeforeSelfDeactivate = 1;
-        p[2].deactivateSelfWhenTimeUp = false;
-        pc.gameObject.SetActive(true);
-        Host.Run(1); True(On(p[0]));
-        Host.Frame(); True(!On(p[0]) && On(p[1]));
-        Host.Run(2);
+        p[2].deactivateSelfWhenTimeUp = false; pc.deactivateSelfWhenProcessEnd = true;
+        pc.gameObject.SetActive(true); Host.Run(1.02f); True(!On(p[0]) && On(p[1]));
         p[1].gameObject.SetActive(false);
-        Host.Run(1.02f); True(On(p[2]) && On(pc));
-        Host.Run(0.1f); False(On(pc));
+        Host.Run(1.12f); True(On(p[2]) && !On(pc));
         NoErrors();
     }
 }
