@@ -4,11 +4,10 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Xunit.Assert;
-using Prefs = UnityEngine.PlayerPrefs;
 
 public class MenuTests : HostTest
 {
-    static X N<X>() where X : Component => new GameObject().AddComponent<X>();
+    static T Make<T>() where T : Component => new GameObject().AddComponent<T>();
     static AudioClip Clip(string n) => AudioClip.Create(n, 441000, 1, 44100, false);
     static string Scene() => SceneManager.GetActiveScene().name;
 
@@ -44,29 +43,29 @@ public class MenuTests : HostTest
     [Fact]
     public void CharacterSelectionLoadsSavesModesAndShowsTheChoice()
     {
-        Prefs.SetInt("OneShotKill", 1);
+        PlayerPrefs.SetInt("OneShotKill", 1);
         var s = New<CharacterSelection>(c =>
         {
-            c.enjoyModeToggle = c.noDamageBetweenBulletToggle = N<Toggle>(); c.oneShotKillToggle = N<Toggle>();
-            c.characterImage = N<Image>(); c.startButton = new GameObject(); c.Name = c.Intro = N<Text>();
+            c.enjoyModeToggle = c.noDamageBetweenBulletToggle = Make<Toggle>(); c.oneShotKillToggle = Make<Toggle>();
+            c.characterImage = Make<Image>(); c.startButton = new GameObject(); c.Name = c.Intro = Make<Text>();
         });
         True(s.oneShotKillToggle.isOn && !s.startButton.activeSelf);
         s.enjoyModeToggle.isOn = true; s.SetEnjoyMode();
         CharacterInfo ode = Info("Ode"); s.ClickIntroButton(ode);
-        True(Prefs.GetInt("EnjoyMode") == 1 && CharacterSelection.currentSelectedCharacterInfo == ode && s.startButton.activeSelf && s.Name.text == "Ode");
+        True(PlayerPrefs.GetInt("EnjoyMode") == 1 && CharacterSelection.currentSelectedCharacterInfo == ode && s.startButton.activeSelf && s.Name.text == "Ode");
         NoErrors();
     }
 
     [Fact]
     public void GalleryLocksCharactersAndShowsTheClickedOne()
     {
-        Prefs.SetInt("OdeKey", 1); int clicks = 0;
+        PlayerPrefs.SetInt("OdeKey", 1); int clicks = 0;
         CharacterInfo ode = Info("Ode", false, "OdeKey");
         var gal = New<Gallery>(g =>
         {
             g.characterList = new() { Info("Ixya"), ode, Info("Lam", false) }; g.lockedCharacter = g.originalCharacter = Info("???");
             g.characterButton = ButtonPrefab(); g.characterButtonGroup = new GameObject().transform; g.clickButtonGeneralEvent.AddListener(() => clicks++);
-            g.characterImage = N<Image>(); g.characterNameText = g.characterIntroText = N<Text>(); g.circles = new[] { N<Image>() };
+            g.characterImage = Make<Image>(); g.characterNameText = g.characterIntroText = Make<Text>(); g.circles = new[] { Make<Image>() };
         });
         Host.Frame(); Equal("Ixya Ode ???", Click(gal.characterButtonGroup, 1));
         True(gal.characterNameText.text == "Ode" && gal.characterImage.sprite == ode.image && gal.circles[0].sprite == ode.circle && clicks == 1);
@@ -76,12 +75,12 @@ public class MenuTests : HostTest
     [Fact]
     public void MusicRoomPlaysTracksFromTheStartLocksAndPauses()
     {
-        var src = N<BgmPlayer>().GetComponent<AudioSource>();
+        var src = Make<BgmPlayer>().GetComponent<AudioSource>();
         var room = New<MusicRoom>(r =>
         {
             r.musicList = new() { Music("Dawn"), Music("Sun", false) }; r.lockedMusic = Music("???"); r.originalMusic = r.musicList[0];
             r.musicButton = ButtonPrefab(); r.musicButtonGroup = new GameObject().transform; r.bgmPlayer = src;
-            r.musicNameText = r.musicIntroText = r.stopButtonText = N<Text>();
+            r.musicNameText = r.musicIntroText = r.stopButtonText = Make<Text>();
         });
         Host.Frame(); room.ClickStopButton(); Host.Run(1);
         Equal("Dawn ???", Click(room.musicButtonGroup, 1));
@@ -97,17 +96,17 @@ public class MenuTests : HostTest
     [Fact]
     public void SkillTreeSelectsUpToTheMaxLocksByLevelShowsLevelAndExp()
     {
-        Prefs.SetInt("TotalScore", 2500);
-        for (int i = 0; i < 4; i++) Prefs.SetString("PlayerSkill" + i, "X Y Z Locked".Split()[i]);
+        PlayerPrefs.SetInt("TotalScore", 2500);
+        for (int i = 0; i < 4; i++) PlayerPrefs.SetString("PlayerSkill" + i, "X Y Z Locked".Split()[i]);
         var p = New<SkillTreeUiPanel>(t =>
         {
-            t.levelUpScore = 1000; t.skillCountText = N<Text>(); t.expText = N<Text>(); t.expBar = N<Image>(); t.introductionGroup = new GameObject();
-            t.levelText = t.skillCountMaxText = t.skillInfo = t.skillType = t.state = t.skillName = t.unlockLevel = N<Text>();
+            t.levelUpScore = 1000; t.skillCountText = Make<Text>(); t.expText = Make<Text>(); t.expBar = Make<Image>(); t.introductionGroup = new GameObject();
+            t.levelText = t.skillCountMaxText = t.skillInfo = t.skillType = t.state = t.skillName = t.unlockLevel = Make<Text>();
         });
         Equal("Lv 2|Exp : 500 / 1000|0.5", p.levelText.text + "|" + p.expText.text + "|" + p.expBar.transform.localScale.x);
         SkillButton a = Skill("A", 2), b = Skill("B", 0), locked = Skill("Locked", 3);
         Host.Run(0.2f); False(locked.GetComponent<Button>().interactable);
-        a.ClickSkillButton(); b.ClickSkillButton(); Equal("A|Current Skill Count : 4", Prefs.GetString("PlayerSkill3") + "|" + p.skillCountText.text);
+        a.ClickSkillButton(); b.ClickSkillButton(); Equal("A|Current Skill Count : 4", PlayerPrefs.GetString("PlayerSkill3") + "|" + p.skillCountText.text);
         a.ClickSkillButton(); b.OnPointerEnter(null); Equal("Current Skill Count : 3|Unlock Level : 0", p.skillCountText.text + "|" + p.unlockLevel.text);
         NoErrors();
     }
@@ -117,13 +116,13 @@ public class MenuTests : HostTest
     [Fact]
     public void RecordsAreSavedLockAndUnlockAndAreCleared()
     {
-        var am = N<AchievementManager>(); N<EndingController>(); N<StartScene>(); Host.Frame();
+        var am = Make<AchievementManager>(); Make<EndingController>(); Make<StartScene>(); Host.Frame();
         am.RegisterAchievementAddName("NoMiss"); am.RegisterAchievement("Clear");
-        N<Player>(); CharacterSelection.currentSelectedCharacterInfo = Info("Ode"); am.RegisterAchievementAddName("NoMiss");
-        True(Prefs.HasKey("NoMissOde") && Prefs.HasKey("TotalScore") && Prefs.GetInt(EndingController.randomModeLock) == 1);
+        Make<Player>(); CharacterSelection.currentSelectedCharacterInfo = Info("Ode"); am.RegisterAchievementAddName("NoMiss");
+        True(PlayerPrefs.HasKey("NoMissOde") && PlayerPrefs.HasKey("TotalScore") && PlayerPrefs.GetInt(EndingController.randomModeLock) == 1);
         int raised = 0; New<LockerByAchievement>(l => { l.achievementName = new[] { "End" }; l.notJustDeactivate = true; l.events.AddListener(() => raised++); });
         True(Unlocked("Clear") && !Unlocked("End") && raised == 1);
-        am.ClearRecord(); False(Prefs.HasKey("Clear"));
+        am.ClearRecord(); False(PlayerPrefs.HasKey("Clear"));
         NoErrors();
     }
 
@@ -132,11 +131,11 @@ public class MenuTests : HostTest
     [Fact]
     public void ScenesLoadKeepingOneGameManagerAndBgmPlayer()
     {
-        N<CameraAdjust>().screenWidth = 800; Stage.Border();
+        Make<CameraAdjust>().screenWidth = 800; Stage.Border();
         GameManager gm = Stage.GameManager(Stage.Ixya().body), again = null;
         BgmPlayer bgm = Bgm(Clip("Title")), next = null;
         AudioSource src = bgm.GetComponent<AudioSource>(), music = gm.GetComponent<AudioSource>();
-        int loads = 0; SceneManager.sceneLoaded += (s, m) => { loads++; again = N<GameManager>(); next = Bgm(s.name == "Stage" ? src.clip : Clip(s.name)); N<CameraAdjust>(); };
+        int loads = 0; SceneManager.sceneLoaded += (s, m) => { loads++; again = Make<GameManager>(); next = Bgm(s.name == "Stage" ? src.clip : Clip(s.name)); Make<CameraAdjust>(); };
         New<SceneLoader>(l => l.type = SceneLoader.Type.ReloadCurrent);
         Host.Run(0.04f); True(loads == 1 && Scene() == "Stage" && gm && !again && bgm && !next && Screen.width == 800);
         gm.PlayBgm(src.clip); Object.DontDestroyOnLoad(gm.CreatePlayer());
@@ -148,7 +147,7 @@ public class MenuTests : HostTest
         bgm.RestartCurrentBgm(); gm.PauseBgm(); True(src.isPlaying && src.time == 0 && !music.isPlaying);
         Host.Run(0.04f); True(Scene() == "IxyaEnd" && !Player.current && next && !bgm);
         gm.PlayBgm(); True(music.isPlaying && music.time > 0.9f);
-        N<SceneController>().enabled = false; Host.Frame(); Equal(GameManager.StartScene, Scene());
+        Make<SceneController>().enabled = false; Host.Frame(); Equal(GameManager.StartScene, Scene());
         NoErrors();
     }
 }

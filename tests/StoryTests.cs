@@ -2,32 +2,30 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Xunit.Assert;
-using P = TimeLine.TimePoint;
-using S = Story.Passage;
 
 public class StoryTests : HostTest
 {
-    const string H = "Horizontal";
-    class Count : MonoBehaviour { public static Count last; public int n; void OnEnable() { n++; last = this; } }
+    const string Horizontal = "Horizontal";
+    class Count : MonoBehaviour { public static Count last; public int enables; void OnEnable() { enables++; last = this; } }
 
     static C[] Two<C>() where C : Component => new[] { New<C>(), New<C>() };
     static C New<C>() where C : Component => new GameObject().AddComponent<C>();
     static C Off<C>() where C : Component => Stage.Inactive("").AddComponent<C>();
-    static T So<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();
+    static T Asset<T>() where T : ScriptableObject => ScriptableObject.CreateInstance<T>();
     static bool On(Component c) => c.gameObject.activeSelf;
     static void Again(Component c) { c.gameObject.SetActive(false); c.gameObject.SetActive(true); }
     static void Press(string b, float v = 1) { Input.SetAxis(b, v); Host.Frame(); Input.SetAxis(b, 0); Host.Frame(); }
 
     static CharacterInfo Who(string name)
     {
-        var c = So<CharacterInfo>();
+        var c = Asset<CharacterInfo>();
         c.characterName = name; c.image = c.circle = new Sprite();
         return c;
     }
 
     static TalkContent Content(string text)
     {
-        var c = So<TalkContent>();
+        var c = Asset<TalkContent>();
         c.talkers = new[] { Who("Ann"), Who("Bob") }; c.talkerNameInContent = new[] { "A", "B" };
         c.content = text; c.markBetweenNameAndWords = "[";
         return c;
@@ -38,7 +36,7 @@ public class StoryTests : HostTest
     {
         CharacterInfo boss = Who("Boss"); (boss.body = Host.Prefab("Boss")).AddComponent<Enemy>();
         var mine = new ChapterInfo.CharacterBranch { characterName = "Ixya", bossInfo = boss, startTalk = Content(""), endTalk = Content(""), nextSceneName = "IxyaNext" };
-        var ch = So<ChapterInfo>(); ch.characterBranch = new[] { mine }; ch.introduction = "Intro"; ch.nextSceneName = "Next"; ch.defaultTalk = Content("");
+        var ch = Asset<ChapterInfo>(); ch.characterBranch = new[] { mine }; ch.introduction = "Intro"; ch.nextSceneName = "Next"; ch.defaultTalk = Content("");
         ch.themeMusic = AudioClip.Create("M", 1, 1, 1, false);
         var l = Off<ChapterInfoLoader>(); l.chapterInfo = ch; l.chapterNameText = l.chapterIntroText = New<Text>(); l.circle = New<Image>(); l.bgm = New<AudioSource>();
         l.startTalk = Off<Talk>(); l.endTalk = Off<Talk>(); l.sceneLoader = Off<SceneLoader>();
@@ -62,9 +60,9 @@ public class StoryTests : HostTest
         t.gameObject.SetActive(true);
         Equal(new object[] { 1, "Ann", "[hi]", t.contents[1].talkers[0].image },
             new object[] { began, t.talkerNameText[0].text, t.talkerWordsText[0].text, t.talkerImage[0].sprite });
-        Press(H); Press(H);
-        for (int i = 0; i < 3; i++) Press(H, -1); Equal("[hi]", t.talkerWordsText[0].text);
-        for (int i = 0; i < 3; i++) Press(H); Equal("End", t.animGroup.GetComponentInChildren<Animator>().playedState);
+        Press(Horizontal); Press(Horizontal);
+        for (int i = 0; i < 3; i++) Press(Horizontal, -1); Equal("[hi]", t.talkerWordsText[0].text);
+        for (int i = 0; i < 3; i++) Press(Horizontal); Equal("End", t.animGroup.GetComponentInChildren<Animator>().playedState);
         Host.Run(0.5f); True(ended == 1 && !On(t));
         t.gameObject.SetActive(true); Press("Jump");
         Host.Run(0.5f); False(ended != 2 || On(t));
@@ -79,14 +77,14 @@ public class StoryTests : HostTest
         Story s = Off<Story>(); s.text = New<Text>(); s.endEffect = Stage.Inactive(""); s.endTime = 1; s.wordByWord = false;
         s.passageList = new()
         {
-            new S { text = "Hi", obj = a }, new S { text = "Go on", obj = b, type = S.Type.deactivate },
-            new S { text = "abcdef", obj = count.gameObject, type = S.Type.reactivate }, new S { text = "Made", obj = count.gameObject, type = S.Type.create }
+            new Story.Passage { text = "Hi", obj = a }, new Story.Passage { text = "Go on", obj = b, type = Story.Passage.Type.deactivate },
+            new Story.Passage { text = "abcdef", obj = count.gameObject, type = Story.Passage.Type.reactivate }, new Story.Passage { text = "Made", obj = count.gameObject, type = Story.Passage.Type.create }
         };
         AudioSource music = s.gameObject.AddComponent<AudioSource>(); s.gameObject.AddComponent<BgmPlayer>().fadeIn = false;
         s.gameObject.SetActive(true); Host.Run(0.1f); True(a.activeSelf && s.text.text == "Hi");
-        s.wordByWord = true; Press(H); Host.Run(0.12f); True(!b.activeSelf && s.text.text == "Go");
-        Press(H); Host.Run(0.5f); True(count.n == 2 && s.text.text == "abcdef");
-        Press(H); True(Count.last != count);
+        s.wordByWord = true; Press(Horizontal); Host.Run(0.12f); True(!b.activeSelf && s.text.text == "Go");
+        Press(Horizontal); Host.Run(0.5f); True(count.enables == 2 && s.text.text == "abcdef");
+        Press(Horizontal); True(Count.last != count);
         Press("Jump"); Host.Run(0.9f); True(s.endEffect.activeSelf && On(s) && music.volume < 0.6f);
         Host.Run(0.1f); False(On(s));
 
@@ -104,16 +102,16 @@ public class StoryTests : HostTest
         GameObject c = new GameObject(); Count count = New<Count>();
         TimeLine t = Off<TimeLine>(); t.list = new()
         {
-            new P { time = 0.5f, point = Stage.Inactive("") }, new P { time = 1, point = count.gameObject, type = P.Type.reactivate },
-            new P { time = 1.5f, point = count.gameObject, type = P.Type.create }, new P { time = 1.5f, point = c, type = P.Type.deactivate }
+            new TimeLine.TimePoint { time = 0.5f, point = Stage.Inactive("") }, new TimeLine.TimePoint { time = 1, point = count.gameObject, type = TimeLine.TimePoint.Type.reactivate },
+            new TimeLine.TimePoint { time = 1.5f, point = count.gameObject, type = TimeLine.TimePoint.Type.create }, new TimeLine.TimePoint { time = 1.5f, point = c, type = TimeLine.TimePoint.Type.deactivate }
         };
         t.deactivateSelfIfEnd = true; var aux = New<EnemyMovementDesignAux>(); aux.timeLine = t; aux.timeText = New<Text>();
         t.gameObject.SetActive(true); Host.Run(0.5f); True(t.list[0].point.activeSelf);
-        t.Pause(); Host.Run(1); Equal(1, count.n);
-        t.Continue(); Host.Run(0.52f); True(count.n == 2 && aux.timeText.text == "1");
+        t.Pause(); Host.Run(1); Equal(1, count.enables);
+        t.Continue(); Host.Run(0.52f); True(count.enables == 2 && aux.timeText.text == "1");
         Host.Run(0.54f); True(Count.last != count && !c.activeSelf && !On(t));
         t.loopType = TimeLine.LoopType.loop; t.startTime = 0.8f; t.Begin();
-        Host.Run(1.24f); Equal(4, count.n);
+        Host.Run(1.24f); Equal(4, count.enables);
 
         var pc = Off<ProcessController>();
         ProcessPoint[] p = { Off<ProcessPoint>(), Off<ProcessPoint>(), Off<ProcessPoint>() };
