@@ -32,7 +32,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Alpha0, R }
+    public enum KeyCode { Alpha0, R }
 
     public static class Input
     {
@@ -114,7 +114,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 
         public static void LogException(Exception exception)
@@ -179,7 +178,7 @@ namespace UnityEngine
 
         public bool isPlaying { get { return playing; } }
 
-        public void Play() { playing = true; paused = false; time = 0f; }
+        public void Play() { playing = true; paused = false; }
         public void Pause() { if (playing) paused = true; playing = false; }
         public void UnPause() { if (paused) playing = true; paused = false; }
         public void Stop() { playing = paused = false; time = 0f; }
