@@ -178,7 +178,7 @@ namespace UnityEngine
 
         public bool isPlaying { get { return playing; } }
 
-        public void Play() { playing = true; paused = false; }
+        public void Play() { if (clip == null) return; playing = true; paused = false; }
         public void Pause() { if (playing) paused = true; playing = false; }
         public void UnPause() { if (paused) playing = true; paused = false; }
         public void Stop() { playing = paused = false; time = 0f; }

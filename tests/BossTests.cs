@@ -43,7 +43,7 @@ public class BossTests : HostTest
         CharacterInfo info = ScriptableObject.CreateInstance<CharacterInfo>();
         (info.body = Host.Prefab("Boss")).AddComponent<CircleCollider2D>();
         Enemy e = info.body.AddComponent<Enemy>();
-        e.hpMax = 100; e.doNotDestroyIfDie = true; info.unlocker = "BossSeen";
+        e.hpMax = 100; e.doNotDestroyIfDie = true; info.unlocker = "BossSeen"; info.themeMusic = AudioClip.Create("Theme", 44100, 1, 44100, false);
         info.circuitGroup = new[] { Circuit("A", 20, 1), Circuit("B", 5, -2) };
         GameObject g = Stage.Inactive("BossBattle");
         g.AddComponent<PlayerOuterController>();
@@ -61,7 +61,7 @@ public class BossTests : HostTest
         c.Begin(); Assert.True(c.circuitAppearEffect.activeSelf);
         Host.Run(3.1f); At(1, 2);
         Hit(25); Assert.Equal(0.75f, c.bossHpBar.transform.localScale.x);
-        Hit(1000); Assert.True(circuits == 1 && c.circuitNameText.text == "B" && e.hp == 100 && e.invicible);
+        Hit(1000); Assert.True(circuits == 1 && c.circuitNameText.text == "B" && e.hp == 100 && e.invicible && c.bossHpBar.transform.localScale.x == 1);
         Host.Run(3.1f); At(-2, 2);
         Host.Run(2); Assert.True(circuits == 2 && e.transform.GetChild(0).name == "EndEffect(Clone)");
         Host.Run(7.8f); Assert.Equal(0, ends);

@@ -147,7 +147,7 @@ public class MenuTests : HostTest
         bgm.RestartCurrentBgm(); gm.PauseBgm(); True(src.isPlaying && src.time == 0 && !music.isPlaying);
         Host.Run(0.04f); True(Scene() == "IxyaEnd" && !Player.current && next && !bgm);
         gm.PlayBgm(); True(music.isPlaying && music.time > 0.9f);
-        Make<SceneController>().enabled = false; Host.Frame(); Equal(GameManager.StartScene, Scene());
+        New<SceneController>(s => s.nextScene = "Credits").enabled = false; Host.Frame(); Equal("Credits", Scene());
         NoErrors();
     }
 }

@@ -8,8 +8,10 @@ public class RandomModeTests : HostTest
     public class Spawned : MonoBehaviour
     {
         public static HashSet<string> kinds = new HashSet<string>();
+        public static int made;
         void Start()
         {
+            made++;
             GunSystem g = GetComponent<GunSystem>();
             Vector2 p = transform.position, v = GetComponent<Rigidbody2D>().velocity;
             kinds.Add(!(Mathf.Abs(p.x) <= 8.5f && Mathf.Abs(p.y) <= 4.5f && g.autoShoot && g.shootingArc <= 80 && g.onceShotCount <= 3 && g.speed <= 7) ? ""
@@ -28,7 +30,9 @@ public class RandomModeTests : HostTest
         GameObject emitter = Host.Prefab("Emitter");
         emitter.AddComponent<GunSystem>();
         emitter.AddComponent<Rigidbody2D>();
-        emitter.AddComponent<AutoDestroy>();
+        AutoDestroy autoDestroy = emitter.AddComponent<AutoDestroy>();
+        autoDestroy.destroyWhenEnabled = false;
+        autoDestroy.destroyWhenOutOfMap = true;
         emitter.AddComponent<Spawned>();
         GameObject g = Stage.Inactive("RandomMode");
         RandomModeManager m = g.AddComponent<RandomModeManager>();
@@ -37,11 +41,14 @@ public class RandomModeTests : HostTest
         m.timeText = Stage.NewText("Time");
         m.bestScoreText = Stage.NewText("Best");
         m.maxEmittorCount = 6;
+        m.emittorGap = 0.25f;
+        m.emittorShootingCd = 1;
         m.time = 71;
         m.endEffect = Stage.Inactive("End");
         m.bgm = AudioClip.Create("bgm", 441000, 1, 44100, false);
         PlayerPrefs.SetInt("Random Mode Best", 50);
         Spawned.kinds.Clear();
+        Spawned.made = 0;
         g.SetActive(true);
         Host.Frame();
         Assert.Equal("Best : 50", m.bestScoreText.text);
@@ -54,7 +61,7 @@ public class RandomModeTests : HostTest
         Host.Run(10);
         Assert.Equal(0, PlayerPrefs.GetInt("Random Mode Best"));
         Assert.Equal("Time Left : 1:00", m.timeText.text);
-        Assert.Equal(6, m.counter);
+        Assert.True(m.counter == 6 && Spawned.made > 6);
         Assert.Equal(new HashSet<string> { "line", "orbit" }, Spawned.kinds);
         Host.Run(61);
         Assert.True(m.endEffect.activeSelf && !g.activeSelf && battle.GetScore() > 0);

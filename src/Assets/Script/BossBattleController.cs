@@ -97,6 +97,7 @@ public class BossBattleController : MonoBehaviour {
 		GetComponent<PlayerOuterController>().SetPlayerInvicible(circuitAppearEffectLastTime);
 		boss.GetComponent<Enemy>().SetInvicible(circuitAppearEffectLastTime);
 		boss.GetComponent<Enemy> ().hp = boss.GetComponent<Enemy> ().hpMax;
+		UpdateBossHpBar ();
 		yield return new WaitForSeconds (circuitAppearEffectLastTime);
 		currentCircuitBody = Instantiate(circuits [currentCircuit].body);
 		Debug.Log ("Create : " + circuits [currentCircuit].circuitName);

@@ -10,6 +10,7 @@ public class RandomModeManager : MonoBehaviour {
     public float emittorGap =1;
     float gapClock;
     public int maxEmittorCount = 10;
+    List<GameObject> emittors = new List<GameObject>();
 
     public List<GameObject> monsterList;
 
@@ -99,6 +100,7 @@ public class RandomModeManager : MonoBehaviour {
         positionOffsetX = BorderManager.current.mapBorder.right - 0.5f;
 
         gapClock += Time.deltaTime;
+        counter -= emittors.RemoveAll(e => !e);
         if (gapClock >= emittorGap && counter < maxEmittorCount)
         {
             Emit();
@@ -116,6 +118,7 @@ public class RandomModeManager : MonoBehaviour {
         float y = Random.Range(-positionOffsetY, positionOffsetY);
         Vector2 offset = new Vector2(x, y);
         GameObject eO = Instantiate(monsterEmittor, offset, Quaternion.identity);
+        emittors.Add(eO);
         GunSystem gs = eO.GetComponent<GunSystem>();
         Rigidbody2D rb = eO.GetComponent<Rigidbody2D>();
 

@@ -19,6 +19,6 @@ public class SceneController : MonoBehaviour
     }
     void LoadSceneAux()
     {
-        SceneManager.LoadScene(GameManager.StartScene);
+        SceneManager.LoadScene(nextScene);
     }
 }
