@@ -260,9 +260,9 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartRoutine(this, routine, null); }
 
-        public Coroutine StartCoroutine(string methodName)
+        public Coroutine StartCoroutine(string methodName, object value = null)
         {
-            return Host.StartRoutine(this, (IEnumerator)Host.Invoke(this, methodName, null), methodName);
+            return Host.StartRoutine(this, (IEnumerator)Host.Invoke(this, methodName, value), methodName);
         }
 
         public void StopCoroutine(string methodName) { Host.StopRoutines(this, methodName); }

@@ -109,7 +109,7 @@ public class BattleTests : HostTest
         l.pinGun = Stage.Gun(l.gameObject, Bullet("Pin"), 90, 0.1f, 10);
         l.ghostGun = Stage.Gun(l.gameObject, Bullet("Ghost", 1).AddComponent<GhostBullet>().gameObject, 90, 0.1f, 3);
         l.invicibleTime = 1; Build(l);
-        var p = Player.current; Input.SetButton("Fire1", true);
+        var p = Player.current; Host.Frame(); l = p.GetComponent<Lamentina>(); l.enabled = false; l.enabled = true; Input.SetButton("Fire1", true);
         Spawn<Enemy>(new Vector2(6, -3), 1e6f);
         At(Stage.EnemyBulletPrefab(), new Vector2(-6, -3)).GetComponent<EnemyBullet>().hp = 1e6f;
         Host.Run(0.5f);
@@ -128,14 +128,14 @@ public class BattleTests : HostTest
     public void HitsDeathsAndIxyaBombs()
     {
         var b = Build(); var e = Spawn<Enemy>(new Vector2(0, 2));
-        e.dieEffect = Tag(Host.Prefab("Boom")); e.dieItem = Tag(Host.Prefab("Item")); e.dieItemCount = 3;
+        e.dieEffect = Tag(Host.Prefab("Boom")); e.dieItem = Tag(Host.Prefab("Item")); e.dieItemCount = 3; e.enabled = false; e.enabled = true;
         GameObject shot = Bullet("Shot", 30);
         Assert.False(Hit(shot, e));
-        e.invicible = true; Assert.True(Hit(shot, e) && e.hp == 20);
+        e.SetInvicible(1); Host.Run(0.6f); e.SetInvicible(1); Host.Run(0.6f); Assert.True(Hit(shot, e) && e.hp == 20);
         e.invicible = false; Hit(shot, e);
         Assert.True(!e && Enemy.GetAllEnemy().Count == 0);
         Assert.True(Made.Count("Boom") == 1 && Made.Count("Item") == 3 && b.comboCountText.text == "Combo 1");
-        GameObject eb = Stage.EnemyBulletPrefab(), hit = At(eb, Vector2.zero);
+        GameObject eb = Stage.EnemyBulletPrefab(), hit = At(eb, Vector2.zero); var h = hit.GetComponent<EnemyBullet>(); h.enabled = false; h.enabled = true;
         Assert.False(Hit(shot, hit.transform) || hit || b.GetScore() != 120);
         GlobalSettings.noDamageBetweenBullet = true; hit = At(eb, Vector2.zero);
         Assert.True(Hit(shot, hit.transform) && hit);

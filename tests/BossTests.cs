@@ -160,7 +160,7 @@ public class BossTests : HostTest
             (c.sun = Host.Prefab("Sun")).AddComponent<Rigidbody2D>();
             ThousandSuns s = c.sun.AddComponent<ThousandSuns>(); s.difficultySplitCount = new[] { 1, 3, 5 }; s.splitGun = Gun(s);
         });
-        ts.MoveBoss(); ts.CreateSun(); ts.ActivateCircle();
+        ts.MoveBoss(); Object.Instantiate(ts).MoveBoss(); ts.CreateSun(); ts.ActivateCircle();
         Host.Run(3.1f); At(4, 0);
         Host.Run(1); Assert.True(!body.GetComponentInChildren<ThousandSuns>() && Shots == 3);
         NoErrors();

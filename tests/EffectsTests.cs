@@ -45,7 +45,7 @@ public class EffectsTests : HostTest, System.IDisposable
         p.DealDamage(100); Host.Run(0.6f);
         Assert.True(aux.fullScreen.sprite == aux.fullScreenOriginal && p.hp == p.hpMax);
         e.ReversePlay(); Host.Run(0.2f); Assert.Equal(3.2f, aux.blur.blurSize, 3);
-        Host.Run(1); Assert.False(aux.blur.enabled);
+        Host.Run(1); Assert.True(!aux.blur.enabled && Camera.main.transform.position == Vector3.zero);
         NoErrors();
     }
 
@@ -75,7 +75,7 @@ public class EffectsTests : HostTest, System.IDisposable
         an.position = an.xScale = C(0, 2); an.alpha = an.audioVolumeCurve = C(1, 0); an.moveAngle = an.rotationAngle = 90;
         an.alphaType = AutoAnimationSimple.AlphaType.Sprite; an.randomStartAngle = an.randomStartSprite = true;
         an.spriteGroup = new[] { new Sprite(), new Sprite() }; an.timeBeforeSelfDeactivate = 1.5f;
-        AutoAnimationSimple bn = b.AddComponent<AutoAnimationSimple>(); bn.isAbsolute = true;
+        AutoAnimationSimple bn = b.AddComponent<AutoAnimationSimple>(); bn.isAbsolute = true; bn.xScale = C(0, 2);
         bn.AddPosition(0, new Vector3(1, 1)); bn.AddPosition(1, new Vector3(3, 5)); bn.AddPosition(0, new Vector3(2, 2));
         AutoDestroy d = new GameObject("D").AddComponent<AutoDestroy>(); d.justDeactivate = true; d.delay = 0.5f;
         Follow f = new GameObject("F").AddComponent<Follow>(); f.autoFindPlayerAsTarget = true; f.verticalOffset = 9; f.isSmoothMove = false;
@@ -86,8 +86,8 @@ public class EffectsTests : HostTest, System.IDisposable
         (ds.spawn = Host.Prefab("Shadow")).AddComponent<SpriteRenderer>(); ds.spawn.AddComponent<Shadow>();
         foreach (GameObject g in new[] { a, b, dash }) g.SetActive(true);
         float z = a.transform.localEulerAngles.z; Assert.True(z != 0 && sr.sprite); Host.Run(0.52f);
-        Assert.Equal(F(2, 1, 0.5f, 0.5f, z + 45, 2.5f, 3.5f, 5, 5.2f), F(a.transform.localPosition.y, a.transform.localScale.x, sr.color.a, au.volume,
-            a.transform.localEulerAngles.z, b.transform.position.x, b.transform.position.y, f.transform.position.y, bg.transform.position.y));
+        Assert.Equal(F(2, 1, 0.5f, 0.5f, z + 45, 2.5f, 3.5f, 1, 5, 5.2f), F(a.transform.localPosition.y, a.transform.localScale.x, sr.color.a, au.volume,
+            a.transform.localEulerAngles.z, b.transform.position.x, b.transform.position.y, b.transform.localScale.x, f.transform.position.y, bg.transform.position.y));
         SpriteRenderer sh = Shadow.last.GetComponent<SpriteRenderer>();
         Assert.True(!d.gameObject.activeSelf && sh.sprite == ds.parentSprite.sprite && sh.flipX);
         an.Pause(true); Host.Run(0.2f); Assert.Equal("2 1.2", F(a.transform.localPosition.y, bg.transform.position.y));

@@ -27,7 +27,7 @@ public class StoryTests : HostTest
     {
         var c = Asset<TalkContent>();
         c.talkers = new[] { Who("Ann"), Who("Bob") }; c.talkerNameInContent = new[] { "A", "B" };
-        c.content = text; c.markBetweenNameAndWords = "[";
+        c.content = text; c.markBetweenNameAndWords = ":";
         return c;
     }
 
@@ -56,16 +56,17 @@ public class StoryTests : HostTest
         t.talkerNameText = Two<Text>(); t.talkerWordsText = Two<Text>(); t.circleImage = Two<Image>(); t.talkerImage = Two<Image>();
         t.animGroup = new GameObject(); t.endTalkDelay = 0.5f; Stage.Child<Animator>(t.animGroup, "");
         int began = 0, ended = 0; t.talkBeginEvents.AddListener(() => began++); t.talkEndEvents.AddListener(() => ended++);
-        t.branches = new[] { "Ode", "Ixya" }; t.contents = new[] { Content("B[ode]"), Content("A[hi]\nB[yo]\nA[bye]\nnot said\nA[x]") };
+        t.branches = new[] { "Ode", "Ixya" }; t.contents = new[] { Content("B:ode"), Content("A:hi\nByo\nA:bye\nnot said\nA:x") };
         t.gameObject.SetActive(true);
-        Equal(new object[] { 1, "Ann", "[hi]", t.contents[1].talkers[0].image },
+        Equal(new object[] { 1, "Ann", "hi", t.contents[1].talkers[0].image },
             new object[] { began, t.talkerNameText[0].text, t.talkerWordsText[0].text, t.talkerImage[0].sprite });
-        Press(Horizontal); Press(Horizontal);
-        for (int i = 0; i < 3; i++) Press(Horizontal, -1); Equal("[hi]", t.talkerWordsText[0].text);
+        Press(Horizontal); Press(Horizontal); Equal("Byo", t.talkerWordsText[1].text);
+        for (int i = 0; i < 3; i++) Press(Horizontal, -1); Equal("hi", t.talkerWordsText[0].text);
         for (int i = 0; i < 3; i++) Press(Horizontal); Equal("End", t.animGroup.GetComponentInChildren<Animator>().playedState);
         Host.Run(0.5f); True(ended == 1 && !On(t));
         t.gameObject.SetActive(true); Press("Jump");
         Host.Run(0.5f); False(ended != 2 || On(t));
+        t.talkContent = null; t.branches[1] = "Lam"; t.gameObject.SetActive(true);
         NoErrors();
     }
 
@@ -114,13 +115,15 @@ public class StoryTests : HostTest
         Host.Run(1.24f); Equal(4, count.enables);
 
         var pc = Off<ProcessController>();
-        ProcessPoint[] p = { Off<ProcessPoint>(), Off<ProcessPoint>(), Off<ProcessPoint>() };
+        ProcessPoint[] p = { Off<ProcessPoint>(), Off<ProcessPoint>(), Off<ProcessPoint>(), Off<ProcessPoint>() };
         foreach (ProcessPoint x in p) pc.processList.Add(x.gameObject);
         p[0].timeBeforeSelfDeactivate = p[2].timeBeforeSelfDeactivate = 1;
         p[2].deactivateSelfWhenTimeUp = false; pc.deactivateSelfWhenProcessEnd = true;
         pc.gameObject.SetActive(true); Host.Run(1.02f); True(!On(p[0]) && On(p[1]));
         p[1].gameObject.SetActive(false);
-        Host.Run(1.12f); True(On(p[2]) && !On(pc));
+        Host.Run(1.12f); True(On(p[3]) && On(pc));
+        p[2].gameObject.SetActive(false); Host.Run(0.2f); True(On(pc));
+        p[3].gameObject.SetActive(false); Host.Run(0.2f); False(On(pc));
         NoErrors();
     }
 }

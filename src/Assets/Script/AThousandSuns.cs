@@ -17,7 +17,8 @@ public class AThousandSuns : MonoBehaviour
 	public void MoveBoss()
 	{
 		GameObject boss = BossBattleController.boss;
-		if (boss.GetComponent<Follow> () == null)
+		f = boss.GetComponent<Follow> ();
+		if (f == null)
 		{
 			f = boss.AddComponent<Follow> ();
 		}

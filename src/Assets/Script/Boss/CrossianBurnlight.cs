@@ -4,6 +4,9 @@ public class CrossianBurnlight : MonoBehaviour {
 	public Transform bossRunner;
 	void Update()
 	{
-		BossBattleController.boss.transform.position = bossRunner.position;
+		if (BossBattleController.boss)
+		{
+			BossBattleController.boss.transform.position = bossRunner.position;
+		}
 	}
 }

@@ -74,7 +74,7 @@ public class EdlightPatio : MonoBehaviour
 				g1.shootingArc = bArc;
 				g1.gameObject.SetActive (true);
 				g1.Shoot ();
-				a += 360 / count;
+				a += 360f / count;
 				yield return new WaitForSeconds (gap);
 			}
 			yield return new WaitForSeconds (delay);

@@ -80,7 +80,7 @@ public class AutoAnimationSimple : MonoBehaviour
         if (isAbsolute)
         {
             p = Vector3.zero;
-            s = Vector3.zero;
+            s = Vector3.one;
         }
         bugFixedStart = true;
     }
@@ -225,6 +225,8 @@ public class AutoAnimationSimple : MonoBehaviour
         yScale = new AnimationCurve(Stg.General.KeyframeReverse(yScale.keys));
         position = new AnimationCurve(Stg.General.KeyframeReverse(position.keys));
         alpha = new AnimationCurve(Stg.General.KeyframeReverse(alpha.keys));
+        scale = new AnimationCurve(Stg.General.KeyframeReverse(scale.keys));
+        rotationCurve = new AnimationCurve(Stg.General.KeyframeReverse(rotationCurve.keys));
 
         enabled = false;
         enabled = true;

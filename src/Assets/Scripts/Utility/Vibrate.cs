@@ -28,14 +28,15 @@ public class Vibrate : MonoBehaviour
     IEnumerator Vibrating(float time)
     {
         isShaking = true;
+        var p = transform.position;
         int i = 0;
         while (i <= time)
         {
-            var p = transform.position;
             transform.position = new Vector3(p.x + Random.Range(-amplitude, amplitude), p.y + Random.Range(-amplitude, amplitude), p.z);
             yield return new WaitForSeconds(0);
             time -= Time.deltaTime;
         }
+        transform.position = p;
         isShaking = false;
     }
 

@@ -64,6 +64,11 @@ public class Enemy : MonoBehaviour {
     void OnDisable()
     {
         allEnemys.Remove(this);
+        EnemyDie.RemoveListener(OnDie);
+        if (BattleController.current)
+        {
+            EnemyDie.RemoveListener(BattleController.current.UpdateCombo);
+        }
     }
     void Refresh()
     {
@@ -138,7 +143,7 @@ public class Enemy : MonoBehaviour {
     public void SetInvicible(float time)
     {
         this.StopCoroutine("InvicibleAux");
-        StartCoroutine(InvicibleAux(time));
+        StartCoroutine("InvicibleAux", time);
 
     }
 

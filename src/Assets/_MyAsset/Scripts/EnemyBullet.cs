@@ -59,6 +59,11 @@ public class EnemyBullet : MonoBehaviour {
     void OnDisable()
     {
         EnemyBullet.allBullets.Remove(this);
+        if (BattleController.current)
+        {
+            enemyBulletDie.RemoveListener(BattleController.current.UpdateComboWithoutAddCount);
+        }
+        enemyBulletDie.RemoveListener(Die);
     }
     void OnHitPlayerBullet(PlayerBullet other)
     {

@@ -30,6 +30,7 @@ public class GameManager : MonoBehaviour {
         else
         {
             Destroy(this.gameObject);
+            return;
         }
         currentDifficulty = adjustDifficulty;
     }

@@ -17,6 +17,7 @@ public class LockerByAchievement : MonoBehaviour {
             if (!PlayerPrefs.HasKey(achievementName[i]) && notJustDeactivate)
             {
                 events.Invoke();
+                break;
             }
         }
     }

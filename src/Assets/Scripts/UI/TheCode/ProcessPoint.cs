@@ -47,7 +47,7 @@ public class ProcessPoint : MonoBehaviour
     }
     void OnDisable()
     {
-        if (processController)
+        if (processController && (!end || deactivateSelfWhenTimeUp))
         {
             processController.SendMessage("OnProcessEnd", this, SendMessageOptions.DontRequireReceiver);
         }

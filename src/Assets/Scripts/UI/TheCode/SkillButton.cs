@@ -85,7 +85,7 @@ public class SkillButton : MonoBehaviour, IPointerEnterHandler {
             if (PlayerPrefs.GetString(SkillTreeUiPanel.playerSkillKeyWord + i) == string.Empty)
             {
                 PlayerPrefs.SetString(SkillTreeUiPanel.playerSkillKeyWord + i, ts.name);
-                return;
+                break;
             }
         }
         PlayerPrefs.Save();
@@ -97,7 +97,7 @@ public class SkillButton : MonoBehaviour, IPointerEnterHandler {
             if (PlayerPrefs.GetString(SkillTreeUiPanel.playerSkillKeyWord + i) == ts.name)
             {
                 PlayerPrefs.DeleteKey(SkillTreeUiPanel.playerSkillKeyWord + i);
-                return;
+                break;
             }
         }
         PlayerPrefs.Save();

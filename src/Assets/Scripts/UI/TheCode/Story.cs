@@ -145,7 +145,7 @@ public class Story : MonoBehaviour {
         {
             text.text += passageList[n].text[i];
             yield return new WaitForSeconds(wordByWordGap);
-            if(passageList[n].text[i]=='\r')
+            if(passageList[n].text[i]=='\n')
                 yield return new WaitForSeconds(lineByLineGap);
         }
     }

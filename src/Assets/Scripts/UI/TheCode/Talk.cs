@@ -63,12 +63,13 @@ public class Talk : MonoBehaviour {
         }
 
 
+        if (talkContent != null)
         for (int i = 0; i < 2; i++)
         {
             talkerNameText[i].text = talkContent.talkers[i].characterName;
             circleImage[i].sprite = talkContent.talkers[i].circle;
             talkerImage[i].sprite = talkContent.talkers[i].image;
-            talkerWordsText[i].text = talkContent.talkers[i].characterName;
+            talkerWordsText[i].text = string.Empty;
         }
         if (sentenceList.Count > 0)
         {
@@ -114,7 +115,8 @@ public class Talk : MonoBehaviour {
 
             Sentence nS = new Sentence();
             nS.talkerName = talkContent.talkers[currentTalker].characterName;
-            nS.content = s[i].Substring(s[i].IndexOf(talkContent.markBetweenNameAndWords));
+            int markIndex = s[i].IndexOf(talkContent.markBetweenNameAndWords);
+            nS.content = markIndex < 0 ? s[i] : s[i].Substring(markIndex + talkContent.markBetweenNameAndWords.Length);
             nS.talkSide = currentTalker;
             nS.talkerImage = talkContent.talkers[currentTalker].image;
 

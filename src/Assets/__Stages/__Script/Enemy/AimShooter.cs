@@ -35,7 +35,8 @@ public class AimShooter : Enemy {
         {
             for (int i = 0; i < gunList.Length; i++)
             {
-                difficultyArray[GameManager.currentDifficulty - 1].GunRegister(gunList[i]);
+                if (gunList[i])
+                    difficultyArray[GameManager.currentDifficulty - 1].GunRegister(gunList[i]);
             }
         }
         foreach (GunSystem i in gunList)

@@ -15,6 +15,8 @@ public class Shooter : Enemy {
 
         public void GunRegister(GunSystem gun)
         {
+            if(bullet)
+                gun.bullet = bullet;
             gun.shootingArc = shootingArc;
             gun.onceShotCount = onceShotCount;
             gun.speed = speed;
@@ -27,7 +29,8 @@ public class Shooter : Enemy {
     void Start () {
         foreach (GunSystem i in gunList)
         {
-            difficultyArray[GameManager.currentDifficulty - 1].GunRegister(i);
+            if (i && difficultyArray.Length > 0)
+                difficultyArray[GameManager.currentDifficulty - 1].GunRegister(i);
         }
     }
 	

@@ -14,7 +14,7 @@ public class Lamentina : MonoBehaviour {
 	public float invicibleTime = 10f;
     Player p;
 
-    private void Start()
+    private void OnEnable()
     {
         p = GetComponent<Player>();
         Player.OnPlayerShoot.AddListener(pinGun.ShootWithoutReturn);
