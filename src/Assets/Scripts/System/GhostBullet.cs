@@ -17,7 +17,7 @@ public class GhostBullet : MonoBehaviour {
         if (target != null)
         {
             Vector2 v = GetComponent<Rigidbody2D>().velocity;
-            Vector2 v1 = (Vector2)(target.position - transform.position).normalized * v.magnitude;
+            Vector2 v1 = (target.position - transform.position).normalized * v.magnitude;
             GetComponent<Rigidbody2D>().velocity = v1;
         }
     }

@@ -26,7 +26,7 @@ public class DashShadowController : MonoBehaviour
         {
             clock = 0;
             var p = parentSprite.transform.position;
-            GameObject GO = (GameObject)Instantiate(spawn,
+            GameObject GO = Instantiate(spawn,
                 new Vector3(p.x, p.y, p.z + 0.01f), transform.rotation);
             SpriteRenderer spriteRender = GO.GetComponent<SpriteRenderer>();
             SpriteRenderer rend = GetComponent<SpriteRenderer>();

@@ -140,7 +140,7 @@ public class BattleController : MonoBehaviour {
     public void AddScore(int value)
     {
         int beforeScore = score;
-        float workingScore = (float)value * Mathf.Pow(comboBonusRate, combo / comboPerBonus);
+        float workingScore = value * Mathf.Pow(comboBonusRate, combo / comboPerBonus);
         score += (int)workingScore;
         scoreText.text = "Score : " + score;
 

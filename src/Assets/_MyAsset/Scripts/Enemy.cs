@@ -93,7 +93,7 @@ public class Enemy : MonoBehaviour {
         {
             return;
         }
-        (other as Component).BroadcastMessage("OnHitEnemy",this, SendMessageOptions.DontRequireReceiver);
+        other.BroadcastMessage("OnHitEnemy",this, SendMessageOptions.DontRequireReceiver);
 
         if (isDie) return;
 

@@ -76,7 +76,7 @@ public class EnemyBullet : MonoBehaviour {
         {
             enemyBulletDie.Invoke();
         }
-        (other as Component).BroadcastMessage("OnHitEnemyBullet", this, SendMessageOptions.DontRequireReceiver);
+        other.BroadcastMessage("OnHitEnemyBullet", this, SendMessageOptions.DontRequireReceiver);
     }
     void OnHitPlayer(Player other)
     {

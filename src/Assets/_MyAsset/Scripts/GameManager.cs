@@ -37,7 +37,7 @@ public class GameManager : MonoBehaviour {
 
     public GameObject CreatePlayer()
     {
-        return Instantiate(this.character) as GameObject;
+        return Instantiate(this.character);
     }
 
     public void PlayBgm(AudioClip a = null)
