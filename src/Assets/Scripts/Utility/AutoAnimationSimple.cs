@@ -187,8 +187,7 @@ public class AutoAnimationSimple : MonoBehaviour
             if (alphaType == AlphaType.Text)
             {
                 c = GetComponent<Text>().color;
-                Text t = GetComponent<Text>();
-                t.color = new Color(c.r, c.g, c.b, alpha.Evaluate(clock));
+                GetComponent<Text>().color = new Color(c.r, c.g, c.b, alpha.Evaluate(clock));
             }
         }
 

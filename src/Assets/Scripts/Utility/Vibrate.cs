@@ -29,8 +29,7 @@ public class Vibrate : MonoBehaviour
     {
         isShaking = true;
         var p = transform.position;
-        int i = 0;
-        while (i <= time)
+        while (time >= 0)
         {
             transform.position = new Vector3(p.x + Random.Range(-amplitude, amplitude), p.y + Random.Range(-amplitude, amplitude), p.z);
             yield return new WaitForSeconds(0);

@@ -115,12 +115,11 @@ public class SkillButton : MonoBehaviour, IPointerEnterHandler {
     }
     int GetSkillCount()
     {
-        int selected = 0;
         int counter = 0;
 
-        for (selected = 0; selected < SkillTreeUiPanel.maxSelectableSkillCount; selected++)
+        for (int i = 0; i < SkillTreeUiPanel.maxSelectableSkillCount; i++)
         {
-            if (PlayerPrefs.GetString(SkillTreeUiPanel.playerSkillKeyWord + selected) != string.Empty)
+            if (PlayerPrefs.GetString(SkillTreeUiPanel.playerSkillKeyWord + i) != string.Empty)
             {
                 counter++;
             }
