@@ -7,7 +7,7 @@ public class FogGarden : MonoBehaviour {
 	public GunSystem gun;
 	public Difficulty[] difficultyList;
 	private bool shoot;
-	private float g;
+	private float gap;
 
 	[System.Serializable]
 	public class Difficulty
@@ -20,7 +20,7 @@ public class FogGarden : MonoBehaviour {
 	{
 		int i = GameManager.GetDifficultyForUse();
 		gun.bullet.GetComponent<EnemyBullet> ().lastTime = difficultyList [i].bulletLastTime;
-		g = difficultyList [i].generalGap;
+		gap = difficultyList [i].generalGap;
 		StartCoroutine (Enable ());
 	}
 
@@ -39,7 +39,7 @@ public class FogGarden : MonoBehaviour {
 			shoot = true;
 			yield return new WaitForSeconds (1.7f);
 			shoot = false;
-			yield return new WaitForSeconds (g);
+			yield return new WaitForSeconds (gap);
 		}
 	}
 }
