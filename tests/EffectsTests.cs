@@ -7,9 +7,9 @@ public class EffectsTests : HostTest, System.IDisposable
 {
     public void Dispose() { ExternalEffectAux.currentBloomPriority = 0; }
 
-    static AnimationCurve C(float a, float b) { return new AnimationCurve(new Keyframe(0, a), new Keyframe(1, b)); }
+    static AnimationCurve Curve(float a, float b) { return new AnimationCurve(new Keyframe(0, a), new Keyframe(1, b)); }
 
-    static string F(params float[] v) { return string.Join(" ", v.Select(x => x.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture))); }
+    static string Format(params float[] v) { return string.Join(" ", v.Select(x => x.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture))); }
 
     static ExternalEffectAux Aux()
     {
@@ -23,7 +23,7 @@ public class EffectsTests : HostTest, System.IDisposable
     static ExternalEffect Effect()
     {
         ExternalEffect e = Stage.Inactive("Effect").AddComponent<ExternalEffect>();
-        e.blurMove = e.unscaled = true; e.blurCurve = C(0, 4); e.timeScaleCurve = C(1, 0.5f);
+        e.blurMove = e.unscaled = true; e.blurCurve = Curve(0, 4); e.timeScaleCurve = Curve(1, 0.5f);
         return e;
     }
 
@@ -34,12 +34,12 @@ public class EffectsTests : HostTest, System.IDisposable
         Player p = Object.Instantiate(Stage.Ixya().body).GetComponent<Player>();
         ExternalEffect e = Effect(), low = Effect();
         e.motionBlur = e.bloomMove = e.fullScreenEffect = e.noise = low.bloomMove = true; low.blurMove = false;
-        e.motionBlurCurve = e.fullScreenAlphaCurve = e.audioVolumeCurve = C(1, 0);
-        e.bloomCurve = C(0, 2); low.bloomCurve = e.noiseCurve = C(0, 3); e.bloomPriority = 1;
+        e.motionBlurCurve = e.fullScreenAlphaCurve = e.audioVolumeCurve = Curve(1, 0);
+        e.bloomCurve = Curve(0, 2); low.bloomCurve = e.noiseCurve = Curve(0, 3); e.bloomPriority = 1;
         e.fullScreenSpriteChange = new Sprite(); e.fullScreenColor = new Color(1, 0, 0);
         e.cameraVibrateTime = e.playerInvicibleTime = 1; AudioSource au = e.gameObject.AddComponent<AudioSource>();
         e.gameObject.SetActive(true); low.gameObject.SetActive(true); Host.Run(0.5f);
-        Assert.Equal("2 0.5 1 0.5 1 1.5 0.5 0.75", F(aux.blur.blurSize, aux.GetComponent<MotionBlur>().blurAmount, aux.GetComponent<BloomOptimized>().intensity,
+        Assert.Equal("2 0.5 1 0.5 1 1.5 0.5 0.75", Format(aux.blur.blurSize, aux.GetComponent<MotionBlur>().blurAmount, aux.GetComponent<BloomOptimized>().intensity,
             aux.fullScreen.color.a, aux.fullScreen.color.r, aux.GetComponent<NoiseAndScratches>().grainIntensityMax, au.volume, Time.timeScale));
         Assert.True(aux.fullScreen.sprite == e.fullScreenSpriteChange && Camera.main.transform.position != Vector3.zero && aux.blur.enabled);
         p.DealDamage(100); Host.Run(0.6f);
@@ -72,10 +72,10 @@ public class EffectsTests : HostTest, System.IDisposable
         a.transform.parent.position = a.transform.localPosition = new Vector3(1, 1);
         AudioSource au = a.AddComponent<AudioSource>(); SpriteRenderer sr = a.AddComponent<SpriteRenderer>();
         AutoAnimationSimple an = a.AddComponent<AutoAnimationSimple>();
-        an.position = an.xScale = C(0, 2); an.alpha = an.audioVolumeCurve = C(1, 0); an.moveAngle = an.rotationAngle = 90;
+        an.position = an.xScale = Curve(0, 2); an.alpha = an.audioVolumeCurve = Curve(1, 0); an.moveAngle = an.rotationAngle = 90;
         an.alphaType = AutoAnimationSimple.AlphaType.Sprite; an.randomStartAngle = an.randomStartSprite = true;
         an.spriteGroup = new[] { new Sprite(), new Sprite() }; an.timeBeforeSelfDeactivate = 1.5f;
-        AutoAnimationSimple bn = b.AddComponent<AutoAnimationSimple>(); bn.isAbsolute = true; bn.xScale = C(0, 2);
+        AutoAnimationSimple bn = b.AddComponent<AutoAnimationSimple>(); bn.isAbsolute = true; bn.xScale = Curve(0, 2);
         bn.AddPosition(0, new Vector3(1, 1)); bn.AddPosition(1, new Vector3(3, 5)); bn.AddPosition(0, new Vector3(2, 2));
         AutoDestroy d = new GameObject("D").AddComponent<AutoDestroy>(); d.justDeactivate = true; d.delay = 0.5f;
         Follow f = new GameObject("F").AddComponent<Follow>(); f.autoFindPlayerAsTarget = true; f.verticalOffset = 9; f.isSmoothMove = false;
@@ -86,12 +86,12 @@ public class EffectsTests : HostTest, System.IDisposable
         (ds.spawn = Host.Prefab("Shadow")).AddComponent<SpriteRenderer>(); ds.spawn.AddComponent<Shadow>();
         foreach (GameObject g in new[] { a, b, dash }) g.SetActive(true);
         float z = a.transform.localEulerAngles.z; Assert.True(z != 0 && sr.sprite); Host.Run(0.52f);
-        Assert.Equal(F(2, 1, 0.5f, 0.5f, z + 45, 2.5f, 3.5f, 1, 5, 5.2f), F(a.transform.localPosition.y, a.transform.localScale.x, sr.color.a, au.volume,
+        Assert.Equal(Format(2, 1, 0.5f, 0.5f, z + 45, 2.5f, 3.5f, 1, 5, 5.2f), Format(a.transform.localPosition.y, a.transform.localScale.x, sr.color.a, au.volume,
             a.transform.localEulerAngles.z, b.transform.position.x, b.transform.position.y, b.transform.localScale.x, f.transform.position.y, bg.transform.position.y));
         SpriteRenderer sh = Shadow.last.GetComponent<SpriteRenderer>();
         Assert.True(!d.gameObject.activeSelf && sh.sprite == ds.parentSprite.sprite && sh.flipX);
-        an.Pause(true); Host.Run(0.2f); Assert.Equal("2 1.2", F(a.transform.localPosition.y, bg.transform.position.y));
-        an.Pause(false); an.ReversePlay(); Host.Run(0.28f); Assert.Equal("2.48", F(a.transform.localPosition.y));
+        an.Pause(true); Host.Run(0.2f); Assert.Equal("2 1.2", Format(a.transform.localPosition.y, bg.transform.position.y));
+        an.Pause(false); an.ReversePlay(); Host.Run(0.28f); Assert.Equal("2.48", Format(a.transform.localPosition.y));
         Host.Run(1.5f); Assert.False(an.enabled);
         NoErrors();
     }
