@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class PassageReader : MonoBehaviour {
 
-    [TextAreaAttribute]
+    [TextArea]
     public string content;
     public List<string> sentences;
     public Text text;

@@ -45,7 +45,7 @@ public class Tracker : Enemy {
         GetComponent<Rigidbody2D>().velocity = Vector2.ClampMagnitude(GetComponent<Rigidbody2D>().velocity, maxSpeed);
     }
 
-    System.Collections.IEnumerator ActionDelay()
+    IEnumerator ActionDelay()
     {
         canAction = false;
         yield return new WaitForSeconds(actionDelay);
